@@ -1,0 +1,93 @@
+// Stand-in for the AdColony rewarded-ad plugin: configured zones have an ad ready at once; a show logs itself and grants the reward.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace AdColony
+{
+    public sealed class AppOptions
+    {
+        public string UserId;
+        public AdOrientationType AdOrientation;
+    }
+
+    public sealed class AdOptions
+    {
+        public bool ShowPrePopup;
+        public bool ShowPostPopup;
+    }
+
+    public sealed class Zone
+    {
+        internal Zone(string identifier)
+        {
+            Identifier = identifier;
+            Enabled = true;
+            Type = AdZoneType.AdColonyZoneTypeInterstitial;
+        }
+
+        public string Identifier { get; private set; }
+
+        public bool Enabled { get; private set; }
+
+        public AdZoneType Type { get; private set; }
+    }
+
+    public sealed class InterstitialAd
+    {
+        internal InterstitialAd(string zoneId)
+        {
+            ZoneId = zoneId;
+        }
+
+        public string ZoneId { get; private set; }
+
+        public bool Expired { get; internal set; }
+    }
+
+    public static class Ads
+    {
+        private static readonly List<string> _zones = new List<string>();
+
+        public static event Action<List<Zone>> OnConfigurationCompleted;
+        public static event Action<InterstitialAd> OnRequestInterstitial;
+        public static event Action<string> OnRequestInterstitialFailedWithZone;
+        public static event Action<InterstitialAd> OnOpened;
+        public static event Action<InterstitialAd> OnClosed;
+        public static event Action<string, bool, string, int> OnRewardGranted;
+
+        public static void Configure(string appId, AppOptions options, params string[] zoneIds)
+        {
+            _zones.Clear();
+            _zones.AddRange(zoneIds ?? new string[0]);
+            Debug.Log("AdColony Configure " + appId + " zones " + string.Join(",", _zones));
+            var zones = _zones.ConvertAll(id => new Zone(id));
+            OnConfigurationCompleted?.Invoke(zones);
+        }
+
+        public static void RequestInterstitialAd(string zoneId, AdOptions adOptions)
+        {
+            if (!_zones.Contains(zoneId))
+            {
+                Debug.Log("AdColony no ad for unconfigured zone " + zoneId);
+                OnRequestInterstitialFailedWithZone?.Invoke(zoneId);
+                return;
+            }
+            OnRequestInterstitial?.Invoke(new InterstitialAd(zoneId));
+        }
+
+        public static void ShowAd(InterstitialAd ad)
+        {
+            if (ad == null || ad.Expired)
+            {
+                Debug.Log("AdColony ShowAd ignored: " + (ad == null ? "no ad" : "ad expired " + ad.ZoneId));
+                return;
+            }
+            ad.Expired = true;
+            Debug.Log("AdColony rewarded ad shown " + ad.ZoneId);
+            OnOpened?.Invoke(ad);
+            OnRewardGranted?.Invoke(ad.ZoneId, true, "coin", 1);
+            OnClosed?.Invoke(ad);
+        }
+    }
+}

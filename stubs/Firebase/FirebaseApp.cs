@@ -1,0 +1,52 @@
+// Stand-in for the Firebase SDK core: the app object, its dependency check, and the editor database-URL setting.
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace Firebase
+{
+    public enum DependencyStatus
+    {
+        Available,
+        UnavailableDisabled,
+        UnavailableInvalid,
+        UnavailableMissing,
+        UnavailablePermission,
+        UnavailableUpdaterequired,
+        UnavailableUpdating,
+        UnavailableOther,
+    }
+
+    public sealed class FirebaseApp
+    {
+        private static FirebaseApp _defaultInstance;
+
+        public static FirebaseApp DefaultInstance
+        {
+            get { return _defaultInstance ?? (_defaultInstance = new FirebaseApp()); }
+        }
+
+        public string DatabaseUrl { get; internal set; }
+
+        public static DependencyStatus CheckDependencies()
+        {
+            return DependencyStatus.Available;
+        }
+
+        public static Task<DependencyStatus> FixDependenciesAsync()
+        {
+            return Task.FromResult(CheckDependencies());
+        }
+    }
+}
+
+namespace Firebase.Unity.Editor
+{
+    public static class FirebaseEditorExtensions
+    {
+        public static void SetEditorDatabaseUrl(this FirebaseApp app, string url)
+        {
+            app.DatabaseUrl = url;
+            Debug.Log("Firebase SetEditorDatabaseUrl " + url + " (recorded, never contacted)");
+        }
+    }
+}

@@ -1,0 +1,188 @@
+// Stand-in for the Google Mobile Ads (AdMob) plugin: ads load at once; showing one logs it and reports opening and closing.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center,
+    }
+
+    public sealed class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
+        public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
+
+        private AdSize(int width, int height, bool isSmartBanner = false)
+        {
+            Width = width;
+            Height = height;
+            IsSmartBanner = isSmartBanner;
+        }
+
+        public int Width { get; private set; }
+
+        public int Height { get; private set; }
+
+        public bool IsSmartBanner { get; private set; }
+
+        public override string ToString()
+        {
+            return IsSmartBanner ? "SmartBanner" : Width + "x" + Height;
+        }
+    }
+
+    public sealed class AdRequest
+    {
+        private AdRequest()
+        {
+        }
+
+        public sealed class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public sealed class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    public sealed class CustomNativeTemplateAd
+    {
+    }
+
+    public sealed class CustomNativeEventArgs : EventArgs
+    {
+        public CustomNativeTemplateAd nativeAd { get; set; }
+    }
+
+    public sealed class BannerView
+    {
+        private readonly string _adUnitId;
+        private readonly AdSize _size;
+        private readonly AdPosition _position;
+        private bool _loaded;
+        private bool _visible = true;
+        private bool _destroyed;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+            _adUnitId = adUnitId;
+            _size = adSize;
+            _position = position;
+        }
+
+        public bool IsShown
+        {
+            get { return _loaded && _visible && !_destroyed; }
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            if (_destroyed)
+            {
+                return;
+            }
+            _loaded = true;
+            Debug.Log("GoogleMobileAds banner loaded " + _adUnitId + " " + _size + " at " + _position);
+            if (_visible)
+            {
+                Debug.Log("GoogleMobileAds banner shown");
+            }
+        }
+
+        public void Show()
+        {
+            if (_destroyed)
+            {
+                return;
+            }
+            _visible = true;
+            Debug.Log("GoogleMobileAds banner shown");
+        }
+
+        public void Hide()
+        {
+            if (_destroyed)
+            {
+                return;
+            }
+            _visible = false;
+            Debug.Log("GoogleMobileAds banner hidden");
+        }
+
+        public void Destroy()
+        {
+            _destroyed = true;
+            Debug.Log("GoogleMobileAds banner destroyed");
+        }
+    }
+
+    public sealed class InterstitialAd
+    {
+        private readonly string _adUnitId;
+        private bool _loaded;
+        private bool _destroyed;
+
+        public InterstitialAd(string adUnitId)
+        {
+            _adUnitId = adUnitId;
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public void LoadAd(AdRequest request)
+        {
+            if (_destroyed)
+            {
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "ad destroyed" });
+                return;
+            }
+            _loaded = true;
+            Debug.Log("GoogleMobileAds interstitial loaded " + _adUnitId);
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded()
+        {
+            return _loaded && !_destroyed;
+        }
+
+        public void Show()
+        {
+            if (!IsLoaded())
+            {
+                return;
+            }
+            _loaded = false;
+            Debug.Log("GoogleMobileAds interstitial shown");
+            OnAdOpening?.Invoke(this, EventArgs.Empty);
+            OnAdClosed?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            _destroyed = true;
+            _loaded = false;
+            Debug.Log("GoogleMobileAds interstitial destroyed");
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the NGUI widget library: the panel that draws its widgets, and the root that fixes the virtual screen size.
+using UnityEngine;
+
+public class UIPanel : MonoBehaviour
+{
+    private float _alpha = 1f;
+
+    public float alpha
+    {
+        get { return _alpha; }
+        set { _alpha = Mathf.Clamp01(value); }
+    }
+
+    // Rebuilds the panel's draw calls; nothing is drawn here, so there is nothing to rebuild.
+    public void Refresh()
+    {
+    }
+}
+
+public class UIRoot : MonoBehaviour
+{
+    public int manualWidth = 720;
+    public int manualHeight = 1280;
+}

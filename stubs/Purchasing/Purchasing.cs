@@ -1,0 +1,279 @@
+// Stand-in for Unity's in-app purchasing API: lists the products asked for and answers every purchase unpaid.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Tests")]
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable,
+        Subscription,
+    }
+
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending,
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown,
+    }
+
+    public enum InitializationFailureReason
+    {
+        PurchasingUnavailable,
+        NoProductsAvailable,
+        AppNotKnown,
+    }
+
+    public interface IPurchasingModule
+    {
+    }
+
+    public interface IExtensionProvider
+    {
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+
+        void InitiatePurchase(Product product);
+
+        void InitiatePurchase(string productId);
+
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitializeFailed(InitializationFailureReason error);
+
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+    }
+
+    public sealed class StandardPurchasingModule : IPurchasingModule
+    {
+        private static readonly StandardPurchasingModule _instance = new StandardPurchasingModule();
+
+        private StandardPurchasingModule()
+        {
+        }
+
+        public static StandardPurchasingModule Instance()
+        {
+            return _instance;
+        }
+    }
+
+    public sealed class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> _products = new List<ProductDefinition>();
+
+        private ConfigurationBuilder()
+        {
+        }
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (_products.All(p => p.id != id))
+            {
+                _products.Add(new ProductDefinition(id, type));
+            }
+            return this;
+        }
+    }
+
+    public sealed class ProductDefinition
+    {
+        internal ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            storeSpecificId = id;
+            this.type = type;
+        }
+
+        public string id { get; private set; }
+
+        public string storeSpecificId { get; private set; }
+
+        public ProductType type { get; private set; }
+    }
+
+    public sealed class ProductMetadata
+    {
+        internal ProductMetadata(decimal price, string title)
+        {
+            localizedPrice = price;
+            localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
+            localizedTitle = title;
+            isoCurrencyCode = "USD";
+        }
+
+        public decimal localizedPrice { get; private set; }
+
+        public string localizedPriceString { get; private set; }
+
+        public string localizedTitle { get; private set; }
+
+        public string isoCurrencyCode { get; private set; }
+    }
+
+    public sealed class Product
+    {
+        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
+        {
+            this.definition = definition;
+            this.metadata = metadata;
+            this.availableToPurchase = availableToPurchase;
+        }
+
+        public ProductDefinition definition { get; private set; }
+
+        public ProductMetadata metadata { get; private set; }
+
+        public bool availableToPurchase { get; private set; }
+
+        public bool hasReceipt { get; internal set; }
+
+        public string receipt { get; internal set; }
+
+        public string transactionID { get; internal set; }
+    }
+
+    public sealed class ProductCollection
+    {
+        internal ProductCollection(Product[] products)
+        {
+            all = products;
+        }
+
+        public Product[] all { get; private set; }
+
+        public Product WithID(string id)
+        {
+            return all.FirstOrDefault(p => p.definition.id == id);
+        }
+    }
+
+    public sealed class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product purchasedProduct)
+        {
+            this.purchasedProduct = purchasedProduct;
+        }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public static class UnityPurchasing
+    {
+        // Only the test assembly can set this; nothing else makes the store answer paid.
+        internal static bool answerPaid;
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            if (builder._products.Count == 0)
+            {
+                Debug.Log("Purchasing Initialize failed: no products");
+                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                return;
+            }
+            var products = new Product[builder._products.Count];
+            for (int i = 0; i < products.Length; i++)
+            {
+                ProductDefinition definition = builder._products[i];
+                decimal price = definition.type == ProductType.NonConsumable ? 1.99m : 0.99m + 2m * i;
+                products[i] = new Product(definition, new ProductMetadata(price, definition.id), true);
+            }
+            Debug.Log("Purchasing Initialize " + string.Join(", ", products.Select(p => p.definition.id + " " + p.metadata.localizedPriceString)));
+            listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
+        }
+
+        private sealed class ExtensionProvider : IExtensionProvider
+        {
+        }
+
+        private sealed class StoreController : IStoreController
+        {
+            private readonly IStoreListener _listener;
+            private readonly HashSet<Product> _pending = new HashSet<Product>();
+            private int _transactions;
+
+            public StoreController(IStoreListener listener, ProductCollection products)
+            {
+                _listener = listener;
+                this.products = products;
+            }
+
+            public ProductCollection products { get; private set; }
+
+            public void InitiatePurchase(string productId)
+            {
+                Product product = products.WithID(productId);
+                if (product == null)
+                {
+                    Debug.Log("Purchasing InitiatePurchase " + productId);
+                    var unknown = new ProductDefinition(productId, ProductType.Consumable);
+                    _listener.OnPurchaseFailed(new Product(unknown, new ProductMetadata(0m, productId), false), PurchaseFailureReason.ProductUnavailable);
+                    return;
+                }
+                InitiatePurchase(product);
+            }
+
+            public void InitiatePurchase(Product product)
+            {
+                Debug.Log("Purchasing InitiatePurchase " + product.definition.id);
+                if (!answerPaid)
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    return;
+                }
+                if (_pending.Contains(product))
+                {
+                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
+                    return;
+                }
+                _transactions++;
+                product.transactionID = "T" + _transactions;
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
+                product.hasReceipt = true;
+                if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
+                {
+                    _pending.Add(product);
+                }
+            }
+
+            public void ConfirmPendingPurchase(Product product)
+            {
+                if (_pending.Remove(product))
+                {
+                    Debug.Log("Purchasing ConfirmPendingPurchase " + product.definition.id + " " + product.transactionID);
+                }
+            }
+        }
+    }
+}
