@@ -346,7 +346,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 						continue;
 					}
 					itemInfo._x = (_xPoses*_horizontalRandom[_randomIndex[rand1]]);
-					itemInfo._kind = ((ITEM_KIND)Random.Range(0,2)==0?ITEM_KIND.HYOUTAN:ITEM_KIND.H);
+					itemInfo._kind = ((ITEM_KIND)Random.Range(0,2)==0?ITEM_KIND.CLOUD:ITEM_KIND.CLOUD2);
 					itemInfo._isEat = false;
 					itemInfo._verticalIndex = _currentTopIndex;
 					info._info.Add(itemInfo._id,itemInfo);

@@ -278,6 +278,11 @@ public class PlayData
         }
     }
 
+    public void UpdateAchieve(ACHIEVE achieve)
+    {
+        UpdateAchieve((int)achieve, 1);
+    }
+
     /// <summary>
     /// The unlock result is ignored; a save is requested either way.
     /// </summary>

@@ -2,6 +2,47 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
+/// Instance is the one registered in Awake, else the one found in the scene.
+/// </summary>
+public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
+{
+    private static T _instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = (T)FindObjectOfType(typeof(T));
+            }
+            return _instance;
+        }
+    }
+
+    protected virtual void Awake()
+    {
+        _instance = this as T;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (_instance == this as T)
+        {
+            _instance = null;
+        }
+    }
+}
+
+public enum ACHIEVE
+{
+    GAMBLE = 0,
+    GAMBLE_EVERY = 7,
+    GAMBLE_SHOP_GET = 8,
+    GAMBLE_SHOP_SEE = 9,
+}
+
+/// <summary>
 /// UIButtonClick passes these to SoundManager as the clip to play.
 /// </summary>
 public enum AUDIOCLIP
@@ -69,6 +110,8 @@ public enum BUTTON_KIND
     YES = 1,
     NO = 2,
     OK = 4,
+    RETRY = 8,
+    YES_NO = YES | NO,
 }
 
 public enum CHARACTER_GRADE
@@ -130,18 +173,6 @@ public enum GAME_RESULT_STATUS
     CLEAR,
     FAIL,
     USER_QUIT,
-}
-
-public enum GAME_STATUS
-{
-    PREPLAY,
-    LOBBY,
-    SHOP,
-    PLAY,
-    PAUSE,
-    RESULT,
-    END,
-    CHARACTER,
 }
 
 public struct HURDLE_INFO

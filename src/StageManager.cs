@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -19,7 +18,8 @@ public enum GAME_STATUS
 	RESULT = 102,
 	END =200,
 	RECOVER = 300,
-	SHOP = 400
+	SHOP = 400,
+	CHARACTER = 401
 }
 /// <summary>
 /// Scene-level controller for one run: owns the player, cameras, run coins and distance, and drives

@@ -51,7 +51,7 @@ public class UIShop : SingletonMonoBehaviour<UIShop> {
             if (i == 0) {
                 info._count = SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._coin1Count;
                 info._price = 1000.0f;
-                info._storeId = "coin2";
+                info._storeId = "coin1";
             }
             else if (i == 1) {
                 info._count = SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._coin2Count;
@@ -120,13 +120,13 @@ public class UIShop : SingletonMonoBehaviour<UIShop> {
             case PURCHASE_KIND.COIN2:
                 SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(
                     string.Format(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(5), _presentInfo[_currentPurchaseKind]._count), 
-                    BUTTON_KIND.YESNO , 
+                    BUTTON_KIND.YES_NO , 
                     OnClickPurchase, null, null);
                 break;
             case PURCHASE_KIND.NOADS:
                 SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(
                     SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(7), 
-                    BUTTON_KIND.YESNO, 
+                    BUTTON_KIND.YES_NO, 
                     OnClickPurchase, null, null);
                 break;
         }
