@@ -53,10 +53,10 @@ public static class Commands
                 Engine.Frame();
                 break;
             case "click":
-                Press(words[1], null);
+                Engine.Send(() => Press(words[1], null));
                 break;
             case "drag":
-                Press(words[1], new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), 0f));
+                Engine.Send(() => Press(words[1], new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), 0f)));
                 break;
             case "back":
                 Engine.Key(KeyCode.Escape);

@@ -79,6 +79,12 @@ namespace UnityEngine
 
         public static void Key(KeyCode key) => Input.QueueKey(key);
 
+        /// <summary>
+        /// Runs input the host delivers between frames (a click) on the frame's scheduler, as
+        /// Unity delivers it inside a frame, so continuations it chains run at the next frame.
+        /// </summary>
+        public static void Send(Action action) => FrameScheduler.Instance.Run(action);
+
         public static void Focus(bool value)
         {
             foreach (Component c in World.Components.ToArray())
