@@ -122,9 +122,10 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
     {
         if (task.IsFaulted)
         {
-            // A failed read means no update prompt and data version 1. The reward counts keep
-            // their defaults.
+            // A failed read means no update prompt, no notices and data version 1. The reward
+            // counts keep their defaults.
             SingletonMonoBehaviour<GameManager>.Instance._isUpdate = false;
+            SingletonMonoBehaviour<GameManager>.Instance._noticeIndex = new int[0];
             _dataVersionCode = 1;
         }
         else
