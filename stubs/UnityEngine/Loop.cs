@@ -899,7 +899,14 @@ namespace UnityEngine.SceneManagement
 
         internal void Run(Action frame)
         {
-            Task task = new Task(frame);
+            // Made without a captured execution context, so what a frame sets on the thread (the
+            // culture from Thread.CurrentThread.CurrentCulture) lasts into later frames, as on
+            // Unity's main thread.
+            Task task;
+            using (System.Threading.ExecutionContext.SuppressFlow())
+            {
+                task = new Task(frame);
+            }
             task.RunSynchronously(this);
             if (task.IsFaulted)
             {
