@@ -344,6 +344,7 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
 
     void SetCharacterInfo(int index) {
         PLAYER_PROPERTY property = _currentSelectData[index];
+        _preListIndex = index;
 
         bool hasCharacter = SingletonMonoBehaviour<GameManager>.Instance._playData.IsOwnCharacter(property._id);
 
