@@ -350,6 +350,7 @@ public static class Scenes
         capsule._paperParticle = Particle(Obj("PaperParticle", popup), 2f);
         capsule._audioSource = capsuleObj.AddComponent<AudioSource>();
         capsule._newSpr = Sprite("CapsuleNewSprite", popup, 100f, 150f, "new");
+        capsule._newSpr.enabled = false;
         Anim(capsule._newSpr.gameObject, "new", 0.5f);
         Button("CapsuleGetButton", popup, 0f, -400f, capsuleObj, "ClickGet");
         capsule._popup.SetActive(false);
