@@ -68,6 +68,9 @@ public class UIShop : SingletonMonoBehaviour<UIShop> {
         }
 
         _info = SingletonMonoBehaviour<InappManager>.Instance.LogMetaData();
+        _coin1Label.text = string.Format("{0:#,##0}", _presentInfo[PURCHASE_KIND.COIN1]._count);
+        _coin2Label.text = string.Format("{0:#,##0}", _presentInfo[PURCHASE_KIND.COIN2]._count);
+        UILabel[] priceLabels = { _coin1PriceLabel, _coin2PriceLabel, _noadsPriceLabel };
 
         // One enumerator is shared by every product and is never reset, so each product looks only
         // at the entries after the last match, and the order of _info matters.
@@ -80,6 +83,7 @@ public class UIShop : SingletonMonoBehaviour<UIShop> {
                     PRODUCT_INFO info = _info[listIndex];
                     info._purchaseKind = (PURCHASE_KIND)presentInfo._index;
                     _info[listIndex] = info;
+                    priceLabels[presentInfo._index].text = info._priceString;
                     break;
                 }
             }
