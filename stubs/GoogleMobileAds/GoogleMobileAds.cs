@@ -1,6 +1,8 @@
-// Stand-in for the Google Mobile Ads (AdMob) plugin: ads load at once; showing one logs it and reports opening and closing.
+// Stand-in for the Google Mobile Ads (AdMob) plugin: ads load at once; showing one logs it and reports opening, and closing on the next frame.
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -175,7 +177,8 @@ namespace GoogleMobileAds.Api
             _loaded = false;
             Debug.Log("GoogleMobileAds interstitial shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            // The player closes the ad later, not within Show: reported at the start of the next frame.
+            Task.Factory.StartNew(() => OnAdClosed?.Invoke(this, EventArgs.Empty), CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Current);
         }
 
         public void Destroy()

@@ -81,13 +81,18 @@ namespace UnityEngine
 
         public static void Focus(bool value)
         {
-            foreach (Component c in World.Components.ToArray())
+            // Sent inside the frame's scheduler, as Unity's player loop sends it, so that work
+            // chained with ContinueWith runs at the start of the next frame.
+            FrameScheduler.Instance.Run(() =>
             {
-                if (c is MonoBehaviour && !c._destroyed && c._awakeState == Component.Awoken && c._gameObject.activeInHierarchy)
+                foreach (Component c in World.Components.ToArray())
                 {
-                    Messages.Send(c, "OnApplicationFocus", value);
+                    if (c is MonoBehaviour && !c._destroyed && c._awakeState == Component.Awoken && c._gameObject.activeInHierarchy)
+                    {
+                        Messages.Send(c, "OnApplicationFocus", value);
+                    }
                 }
-            }
+            });
         }
 
         public static T Build<T>(Func<T> build)
