@@ -348,8 +348,10 @@ public class CPlayerData
         }
 
         data.SetBestDistance(_bestDistance);
-        // SetCoin adds the saved amount to the current balance and may raise _addCoin. SetAddCoin
-        // runs after it so the saved lifetime total replaces that.
+        // SetCoin adds the saved amount to _addCoin as well and checks achievements 5 and 6 against
+        // it, so the lifetime total is first set short by that amount; a load then unlocks nothing
+        // that was not earned. SetAddCoin runs after it so the saved lifetime total stands.
+        data.SetAddCoin(_addCoin - _coin);
         data.SetCoin(_coin);
         data.SetAddCoin(_addCoin);
         data.SetCharacterId(_characterId);
