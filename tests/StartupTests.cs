@@ -51,7 +51,7 @@ public class StartupTests
             Assert.Equal(0, Game.Data._characterId);
             Assert.Equal(new[] { 2, 1000, 3300, 16000, 3, 5, 500 }, new[] { Remote._dataVersionCode, Remote._gambleMoneyCount, Remote._coin1Count, Remote._coin2Count, Remote._admobDelayCount, Remote._adsPopupCount, Remote._adsCoinCount });
             Assert.Equal("market://details?id=com.example.arcade", Manager._marketUrl);
-            Assert.Equal(new[] { "notice/notice_01.png" }, Manager._noticeUrl);
+            Assert.Equal(new[] { "stubs/Firebase/notice/notice_01.png" }, Manager._noticeUrl);
             Assert.Equal(new[] { "https://example.com/notice" }, Manager._noticeLink);
             Assert.Equal(new[] { 1 }, Manager._noticeIndex);
             Assert.False(Manager._isUpdate);

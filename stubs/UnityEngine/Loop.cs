@@ -80,16 +80,15 @@ namespace UnityEngine
         public static void Key(KeyCode key) => Input.QueueKey(key);
 
         /// <summary>
-        /// Runs input the host delivers between frames (a click) on the frame's scheduler, as
-        /// Unity delivers it inside a frame, so continuations it chains run at the next frame.
+        /// Runs input the host delivers between frames (a click, a focus change) on the frame's
+        /// scheduler, as Unity delivers it inside a frame, so continuations it chains run at the
+        /// next frame.
         /// </summary>
         public static void Send(Action action) => FrameScheduler.Instance.Run(action);
 
         public static void Focus(bool value)
         {
-            // Sent inside the frame's scheduler, as Unity's player loop sends it, so that work
-            // chained with ContinueWith runs at the start of the next frame.
-            FrameScheduler.Instance.Run(() =>
+            Send(() =>
             {
                 foreach (Component c in World.Components.ToArray())
                 {
