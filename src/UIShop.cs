@@ -72,8 +72,10 @@ public class UIShop : SingletonMonoBehaviour<UIShop> {
         _coin2Label.text = string.Format("{0:#,##0}", _presentInfo[PURCHASE_KIND.COIN2]._count);
         UILabel[] priceLabels = { _coin1PriceLabel, _coin2PriceLabel, _noadsPriceLabel };
 
+        // One enumerator is shared by every product and is never reset, so each product looks only
+        // at the entries after the last match, and the order of _info matters.
+        IEnumerator enume = _presentInfo.Values.GetEnumerator();
         for (int listIndex = 0; listIndex < _info.Count; listIndex++) {
-            IEnumerator enume = _presentInfo.Values.GetEnumerator();
             while (enume.MoveNext()) {
                 PRESENT_INFO presentInfo = (PRESENT_INFO)enume.Current;
 

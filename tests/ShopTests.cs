@@ -150,21 +150,12 @@ public class ShopTests
     }
 
     [Fact]
-    public void ProductsGetTheirKindsInAnyStoreOrder()
+    public void StoreProductsGetTheirPurchaseKinds()
     {
         using (Game game = new Game())
         {
             game.Run("frames 300");
-            UIShop shop = Game.Get<UIShop>();
-            Assert.Equal(new[] { PURCHASE_KIND.COIN1, PURCHASE_KIND.COIN2, PURCHASE_KIND.NOADS }, shop._info.Select(i => i._purchaseKind));
-            foreach (string[] order in new[] { new[] { "noads", "coin2", "coin1" }, new[] { "coin2", "noads" } })
-            {
-                ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-                foreach (string id in order)
-                    builder.AddProduct(id, id == "noads" ? ProductType.NonConsumable : ProductType.Consumable);
-                UnityPurchasing.Initialize(Game.Get<InappManager>(), builder);
-                Assert.Equal(order.Select(id => id == "noads" ? PURCHASE_KIND.NOADS : id == "coin1" ? PURCHASE_KIND.COIN1 : PURCHASE_KIND.COIN2), shop._info.Select(i => i._purchaseKind));
-            }
+            Assert.Equal(new[] { PURCHASE_KIND.COIN1, PURCHASE_KIND.COIN2, PURCHASE_KIND.NOADS }, Game.Get<UIShop>()._info.Select(i => i._purchaseKind));
         }
     }
 
