@@ -172,8 +172,6 @@ public class CPlayer : MonoBehaviour
         _trail = _transform.GetComponent<TrailRenderer>();
 
         _trampoline = GameObject.Find("Trampoline").transform;
-        _leftLimit = _trampoline.FindChild("Left").position.x;
-        _rightLimit = _trampoline.FindChild("Right").position.x;
 
         _coinPercent = 1f;
     }
@@ -216,6 +214,8 @@ public class CPlayer : MonoBehaviour
             _trampoline.localScale = new Vector3(_property._effectValue, _property._effectValue, 1f);
             break;
         }        
+        _leftLimit = _trampoline.FindChild("Left").position.x;
+        _rightLimit = _trampoline.FindChild("Right").position.x;
     }
 
     public void SetMainCamera(Camera cam)

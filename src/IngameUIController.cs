@@ -189,6 +189,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     void ClickHome(string param)
     {
         CloseResult();
+        SwitchTutorial(false);
+        _bestShow.SetActive(false);
         _playObj.SetActive(false);
         _lobbyObj.SetActive(true);
         RefreshCoin();
