@@ -104,6 +104,20 @@ public static class Commands
         target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
     }
 
+    /// <summary>
+    /// The power-up effects on screen: a magnet or shield the player carries and their ending bursts.
+    /// </summary>
+    static string PowerUps()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject obj in Engine.Objects)
+        {
+            if (obj.activeInHierarchy && (obj.GetComponent<ItemEff>() != null || obj.GetComponent<MagneticOffEff>() != null || obj.GetComponent<ShieldOffEff>() != null))
+                sb.Append(" " + obj.name.Replace("(Clone)", ""));
+        }
+        return sb.ToString();
+    }
+
     public static string Show()
     {
         StringBuilder sb = new StringBuilder();
@@ -113,11 +127,14 @@ public static class Commands
         {
             sb.AppendLine("status: " + stage._gameStatus);
             if (stage._player != null)
-                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: {0} at ({1:0.00}, {2:0.00}) {3}{4}", stage._player.PROPERTY._name, stage._player._transform.position.x, stage._player._transform.position.y, stage._player._direction, stage._player._isDeath ? " dead" : ""));
+                sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: {0} at ({1:0.00}, {2:0.00}) {3}{4}{5}", stage._player.PROPERTY._name, stage._player._transform.position.x, stage._player._transform.position.y, stage._player._direction, stage._player._isDeath ? " dead" : "", PowerUps()));
         }
         GameManager gameManager = UnityEngine.Object.FindObjectOfType<GameManager>();
         if (gameManager != null && gameManager._playData != null)
             sb.AppendLine(string.Format("coins: {0}  best: {1}", gameManager._playData._coin, gameManager._playData._bestDistance));
+        SoundManager sound = UnityEngine.Object.FindObjectOfType<SoundManager>();
+        if (sound != null && sound._bgmSource.isPlaying)
+            sb.AppendLine("music: " + sound._bgmSource.clip.name);
         foreach (GameObject obj in Engine.Objects)
         {
             UILabel label = obj.GetComponent<UILabel>();

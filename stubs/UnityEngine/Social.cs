@@ -26,6 +26,7 @@ namespace UnityEngine
                 authenticated = true;
                 userName = "Player";
                 id = "1";
+                Debug.Log("Social.localUser.Authenticate " + userName);
                 callback?.Invoke(true);
             }
         }
