@@ -7,30 +7,17 @@ namespace AdColony
 {
     public sealed class AppOptions
     {
-        public string UserId;
-        public AdOrientationType AdOrientation;
     }
 
     public sealed class AdOptions
     {
-        public bool ShowPrePopup;
-        public bool ShowPostPopup;
     }
 
     public sealed class Zone
     {
-        internal Zone(string identifier)
+        internal Zone()
         {
-            Identifier = identifier;
-            Enabled = true;
-            Type = AdZoneType.AdColonyZoneTypeInterstitial;
         }
-
-        public string Identifier { get; private set; }
-
-        public bool Enabled { get; private set; }
-
-        public AdZoneType Type { get; private set; }
     }
 
     public sealed class InterstitialAd
@@ -61,7 +48,7 @@ namespace AdColony
             _zones.Clear();
             _zones.AddRange(zoneIds ?? new string[0]);
             Debug.Log("AdColony Configure " + appId + " zones " + string.Join(",", _zones));
-            var zones = _zones.ConvertAll(id => new Zone(id));
+            var zones = _zones.ConvertAll(id => new Zone());
             OnConfigurationCompleted?.Invoke(zones);
         }
 

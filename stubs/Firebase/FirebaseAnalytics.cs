@@ -13,12 +13,6 @@ namespace Firebase.Analytics
             Value = parameterValue;
         }
 
-        public Parameter(string parameterName, long parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
-
         public Parameter(string parameterName, double parameterValue)
         {
             Name = parameterName;
@@ -69,21 +63,6 @@ namespace Firebase.Analytics
         }
 
         public static void LogEvent(string name, string parameterName, string parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, int parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, long parameterValue)
-        {
-            LogEvent(name, new Parameter(parameterName, parameterValue));
-        }
-
-        public static void LogEvent(string name, string parameterName, double parameterValue)
         {
             LogEvent(name, new Parameter(parameterName, parameterValue));
         }

@@ -7,12 +7,6 @@ namespace Firebase
     public enum DependencyStatus
     {
         Available,
-        UnavailableDisabled,
-        UnavailableInvalid,
-        UnavailableMissing,
-        UnavailablePermission,
-        UnavailableUpdaterequired,
-        UnavailableUpdating,
         UnavailableOther,
     }
 
@@ -24,8 +18,6 @@ namespace Firebase
         {
             get { return _defaultInstance ?? (_defaultInstance = new FirebaseApp()); }
         }
-
-        public string DatabaseUrl { get; internal set; }
 
         public static DependencyStatus CheckDependencies()
         {
@@ -45,7 +37,6 @@ namespace Firebase.Unity.Editor
     {
         public static void SetEditorDatabaseUrl(this FirebaseApp app, string url)
         {
-            app.DatabaseUrl = url;
             Debug.Log("Firebase SetEditorDatabaseUrl " + url + " (recorded, never contacted)");
         }
     }

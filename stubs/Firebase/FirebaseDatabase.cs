@@ -101,8 +101,7 @@ namespace Firebase.Database
                     {
                         continue;
                     }
-                    string previous = parent.Children.Select(c => c.Key).Where(k => string.CompareOrdinal(k, child) < 0).OrderBy(k => k, StringComparer.Ordinal).LastOrDefault();
-                    listener.Value(new DatabaseReference(this, listener.Key), new ChildChangedEventArgs(snapshot, previous));
+                    listener.Value(new DatabaseReference(this, listener.Key), new ChildChangedEventArgs());
                 }
             }
         }
@@ -330,14 +329,5 @@ namespace Firebase.Database
 
     public sealed class ChildChangedEventArgs : EventArgs
     {
-        public ChildChangedEventArgs(DataSnapshot snapshot, string previousChildName)
-        {
-            Snapshot = snapshot;
-            PreviousChildName = previousChildName;
-        }
-
-        public DataSnapshot Snapshot { get; private set; }
-
-        public string PreviousChildName { get; private set; }
     }
 }

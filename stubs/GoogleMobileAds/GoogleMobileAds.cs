@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads (AdMob) plugin: ads load at once; showing one logs it and reports opening, and closing on the next frame.
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -10,18 +9,11 @@ namespace GoogleMobileAds.Api
     public enum AdPosition
     {
         Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center,
     }
 
     public sealed class AdSize
     {
         public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
         public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
 
         private AdSize(int width, int height, bool isSmartBanner = false)
@@ -60,16 +52,10 @@ namespace GoogleMobileAds.Api
 
     public sealed class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
-    }
-
-    public sealed class CustomNativeTemplateAd
-    {
     }
 
     public sealed class CustomNativeEventArgs : EventArgs
     {
-        public CustomNativeTemplateAd nativeAd { get; set; }
     }
 
     public sealed class BannerView
@@ -77,9 +63,7 @@ namespace GoogleMobileAds.Api
         private readonly string _adUnitId;
         private readonly AdSize _size;
         private readonly AdPosition _position;
-        private bool _loaded;
         private bool _visible = true;
-        private bool _destroyed;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
@@ -88,18 +72,8 @@ namespace GoogleMobileAds.Api
             _position = position;
         }
 
-        public bool IsShown
-        {
-            get { return _loaded && _visible && !_destroyed; }
-        }
-
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed)
-            {
-                return;
-            }
-            _loaded = true;
             Debug.Log("GoogleMobileAds banner loaded " + _adUnitId + " " + _size + " at " + _position);
             if (_visible)
             {
@@ -109,28 +83,14 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (_destroyed)
-            {
-                return;
-            }
             _visible = true;
             Debug.Log("GoogleMobileAds banner shown");
         }
 
         public void Hide()
         {
-            if (_destroyed)
-            {
-                return;
-            }
             _visible = false;
             Debug.Log("GoogleMobileAds banner hidden");
-        }
-
-        public void Destroy()
-        {
-            _destroyed = true;
-            Debug.Log("GoogleMobileAds banner destroyed");
         }
     }
 
@@ -149,13 +109,12 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public void LoadAd(AdRequest request)
         {
             if (_destroyed)
             {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "ad destroyed" });
+                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
                 return;
             }
             _loaded = true;

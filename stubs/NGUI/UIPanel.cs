@@ -3,14 +3,6 @@ using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-    private float _alpha = 1f;
-
-    public float alpha
-    {
-        get { return _alpha; }
-        set { _alpha = Mathf.Clamp01(value); }
-    }
-
     // Rebuilds the panel's draw calls; nothing is drawn here, so there is nothing to rebuild.
     public void Refresh()
     {

@@ -7,11 +7,6 @@ public abstract class UITweener : MonoBehaviour
 
     private float _factor;
 
-    public float tweenFactor
-    {
-        get { return _factor; }
-    }
-
     public void ResetToBeginning()
     {
         _factor = 0f;

@@ -12,32 +12,22 @@ namespace UnityEngine.Purchasing
     {
         Consumable,
         NonConsumable,
-        Subscription,
     }
 
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
         NoProductsAvailable,
-        AppNotKnown,
     }
 
     public interface IPurchasingModule
@@ -52,11 +42,7 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
 
-        void InitiatePurchase(Product product);
-
         void InitiatePurchase(string productId);
-
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -112,24 +98,20 @@ namespace UnityEngine.Purchasing
         internal ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            storeSpecificId = id;
             this.type = type;
         }
 
         public string id { get; private set; }
-
-        public string storeSpecificId { get; private set; }
 
         public ProductType type { get; private set; }
     }
 
     public sealed class ProductMetadata
     {
-        internal ProductMetadata(decimal price, string title)
+        internal ProductMetadata(decimal price)
         {
             localizedPrice = price;
             localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
-            localizedTitle = title;
             isoCurrencyCode = "USD";
         }
 
@@ -137,29 +119,22 @@ namespace UnityEngine.Purchasing
 
         public string localizedPriceString { get; private set; }
 
-        public string localizedTitle { get; private set; }
-
         public string isoCurrencyCode { get; private set; }
     }
 
     public sealed class Product
     {
-        internal Product(ProductDefinition definition, ProductMetadata metadata, bool availableToPurchase)
+        internal Product(ProductDefinition definition, ProductMetadata metadata)
         {
             this.definition = definition;
             this.metadata = metadata;
-            this.availableToPurchase = availableToPurchase;
         }
 
         public ProductDefinition definition { get; private set; }
 
         public ProductMetadata metadata { get; private set; }
 
-        public bool availableToPurchase { get; private set; }
-
         public bool hasReceipt { get; internal set; }
-
-        public string receipt { get; internal set; }
 
         public string transactionID { get; internal set; }
     }
@@ -207,7 +182,7 @@ namespace UnityEngine.Purchasing
             {
                 ProductDefinition definition = builder._products[i];
                 decimal price = definition.type == ProductType.NonConsumable ? 1.99m : 0.99m + 2m * i;
-                products[i] = new Product(definition, new ProductMetadata(price, definition.id), true);
+                products[i] = new Product(definition, new ProductMetadata(price));
             }
             Debug.Log("Purchasing Initialize " + string.Join(", ", products.Select(p => p.definition.id + " " + p.metadata.localizedPriceString)));
             listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
@@ -220,7 +195,6 @@ namespace UnityEngine.Purchasing
         private sealed class StoreController : IStoreController
         {
             private readonly IStoreListener _listener;
-            private readonly HashSet<Product> _pending = new HashSet<Product>();
             private int _transactions;
 
             public StoreController(IStoreListener listener, ProductCollection products)
@@ -238,7 +212,7 @@ namespace UnityEngine.Purchasing
                 {
                     Debug.Log("Purchasing InitiatePurchase " + productId);
                     var unknown = new ProductDefinition(productId, ProductType.Consumable);
-                    _listener.OnPurchaseFailed(new Product(unknown, new ProductMetadata(0m, productId), false), PurchaseFailureReason.ProductUnavailable);
+                    _listener.OnPurchaseFailed(new Product(unknown, new ProductMetadata(0m)), PurchaseFailureReason.ProductUnavailable);
                     return;
                 }
                 InitiatePurchase(product);
@@ -252,27 +226,10 @@ namespace UnityEngine.Purchasing
                     _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
-                if (_pending.Contains(product))
-                {
-                    _listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
-                    return;
-                }
                 _transactions++;
                 product.transactionID = "T" + _transactions;
-                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
                 product.hasReceipt = true;
-                if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-                {
-                    _pending.Add(product);
-                }
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
-                if (_pending.Remove(product))
-                {
-                    Debug.Log("Purchasing ConfirmPendingPurchase " + product.definition.id + " " + product.transactionID);
-                }
+                _listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }
     }

@@ -85,12 +85,6 @@ namespace SimpleJSON
             set { Set(new JSONNumber(value)); }
         }
 
-        public override bool AsBool
-        {
-            get { return false; }
-            set { Set(new JSONBool(value)); }
-        }
-
         public override string ToString()
         {
             return string.Empty;

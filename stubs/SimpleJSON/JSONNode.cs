@@ -8,7 +8,6 @@ namespace SimpleJSON
 {
     public abstract class JSONNode
     {
-        internal const byte ArrayTag = 1;
         internal const byte ObjectTag = 2;
         internal const byte StringTag = 3;
         internal const byte NumberTag = 4;
@@ -52,11 +51,6 @@ namespace SimpleJSON
             Add(null, aItem);
         }
 
-        public virtual JSONNode Remove(string aKey)
-        {
-            return null;
-        }
-
         public virtual JSONNode Remove(int aIndex)
         {
             return null;
@@ -90,35 +84,6 @@ namespace SimpleJSON
             set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
         }
 
-        public virtual float AsFloat
-        {
-            get { return (float)AsDouble; }
-            set { AsDouble = value; }
-        }
-
-        public virtual bool AsBool
-        {
-            get
-            {
-                if (bool.TryParse(Value, out bool b))
-                {
-                    return b;
-                }
-                return AsDouble != 0.0;
-            }
-            set { Value = value ? "true" : "false"; }
-        }
-
-        public JSONArray AsArray
-        {
-            get { return this as JSONArray; }
-        }
-
-        public JSONObject AsObject
-        {
-            get { return this as JSONObject; }
-        }
-
         public abstract override string ToString();
 
         public virtual string ToString(string aPrefix)
@@ -132,45 +97,6 @@ namespace SimpleJSON
         }
 
         public abstract void Serialize(BinaryWriter aWriter);
-
-        public static JSONNode Deserialize(BinaryReader aReader)
-        {
-            byte tag = aReader.ReadByte();
-            switch (tag)
-            {
-                case ArrayTag:
-                {
-                    var array = new JSONArray();
-                    int count = aReader.ReadInt32();
-                    for (int i = 0; i < count; i++)
-                    {
-                        array.Add(Deserialize(aReader));
-                    }
-                    return array;
-                }
-                case ObjectTag:
-                {
-                    var obj = new JSONObject();
-                    int count = aReader.ReadInt32();
-                    for (int i = 0; i < count; i++)
-                    {
-                        string key = aReader.ReadString();
-                        obj.Add(key, Deserialize(aReader));
-                    }
-                    return obj;
-                }
-                case StringTag:
-                    return new JSONString(aReader.ReadString());
-                case NumberTag:
-                    return new JSONNumber(aReader.ReadDouble());
-                case BoolTag:
-                    return new JSONBool(aReader.ReadBoolean());
-                case NullTag:
-                    return new JSONNull();
-                default:
-                    throw new InvalidDataException("SimpleJSON unknown node tag " + tag);
-            }
-        }
 
         internal static string Escape(string text)
         {

@@ -52,11 +52,6 @@ namespace SimpleJSON
             get { return _keys.Count; }
         }
 
-        public IEnumerable<string> Keys
-        {
-            get { return _keys; }
-        }
-
         public override void Add(string aKey, JSONNode aItem)
         {
             aKey = aKey ?? string.Empty;
@@ -67,7 +62,7 @@ namespace SimpleJSON
             _items[aKey] = aItem ?? new JSONNull();
         }
 
-        public override JSONNode Remove(string aKey)
+        public JSONNode Remove(string aKey)
         {
             if (aKey == null || !_items.TryGetValue(aKey, out JSONNode node))
             {

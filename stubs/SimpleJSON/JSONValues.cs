@@ -97,12 +97,6 @@ namespace SimpleJSON
             }
         }
 
-        public override bool AsBool
-        {
-            get { return _data; }
-            set { _data = value; }
-        }
-
         public override string ToString()
         {
             return Value;

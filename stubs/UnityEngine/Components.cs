@@ -1,21 +1,14 @@
 // Stand-in for Unity's engine: cameras, renderers, materials and the timed players (particles, animations, audio), without rendering or sound.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public RenderTexture targetTexture { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public float aspect => Screen.width / (float)Screen.height;
-
-        public static Camera main => World.Components.OfType<Camera>()
-            .FirstOrDefault(c => !c._destroyed && c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"));
 
         public void Render()
         {
@@ -37,12 +30,6 @@ namespace UnityEngine
             return new Vector3(c.x + (position.x - 0.5f) * 2f * halfWidth, c.y + (position.y - 0.5f) * 2f * halfHeight, c.z + position.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
@@ -56,47 +43,15 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        private Material _material;
-        private Material _sharedMaterial;
-
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-
-        public Material sharedMaterial
-        {
-            get { return _material ?? _sharedMaterial; }
-            set
-            {
-                _sharedMaterial = value;
-                _material = null;
-            }
-        }
-
-        public Material material
-        {
-            get
-            {
-                if (_material == null)
-                {
-                    _material = _sharedMaterial != null ? new Material(_sharedMaterial) : new Material((Shader)null);
-                }
-                return _material;
-            }
-            set { _material = value; }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
-        public Color color { get; set; } = Color.white;
-        public Sprite sprite { get; set; }
-        public bool flipX { get; set; }
     }
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-
         public void Clear()
         {
         }
@@ -134,23 +89,8 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            name = source.name;
-            _floats = new Dictionary<int, float>(source._floats);
-        }
-
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
-
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => _floats[nameID] = value;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int nameID) => _floats.TryGetValue(nameID, out float value) ? value : 0f;
@@ -166,10 +106,6 @@ namespace UnityEngine
         public void Play() => _endTime = Time.time + duration;
 
         public void Stop() => _endTime = float.NegativeInfinity;
-
-        public void Clear()
-        {
-        }
     }
 
     public class AnimationClip : Object
@@ -193,7 +129,6 @@ namespace UnityEngine
         public float length => clip.length;
         public float speed { get; set; } = 1f;
         public float time => _playing ? (Time.time - _startTime) * speed : 0f;
-        public float normalizedTime => length > 0f ? time / length : 1f;
     }
 
     public class Animation : Behaviour
@@ -259,13 +194,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? samples / (float)frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -278,7 +212,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         public bool isPlaying => isActiveAndEnabled && ((_playing && (loop || Time.time < _endTime)) || Time.time < _oneShotEndTime);
 

@@ -416,7 +416,7 @@ namespace UnityEngine
         {
             if (Invoke(method, c, args) is IEnumerator routine && c is MonoBehaviour behaviour)
             {
-                Coroutines.Start(behaviour, routine, null);
+                Coroutines.Start(behaviour, routine);
             }
         }
 
@@ -442,7 +442,7 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> All = new List<Coroutine>();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -453,7 +453,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(owner, routine, methodName);
+            Coroutine co = new Coroutine(owner, routine);
             owner._coroutines.Add(co);
             All.Add(co);
             Step(co);
@@ -514,10 +514,6 @@ namespace UnityEngine
                 co._version++;
                 co._waitingFor = yielded;
                 co._waitFrame = Time.frameCount;
-                if (yielded is WaitForSeconds wait)
-                {
-                    co._resumeTime = Time.time + wait._seconds;
-                }
                 return;
             }
         }
@@ -554,8 +550,6 @@ namespace UnityEngine
                     return www.isDone;
                 case AsyncOperation operation:
                     return operation.isDone;
-                case WaitForSeconds _:
-                    return Time.time >= co._resumeTime;
                 default:
                     return true;
             }
@@ -590,20 +584,9 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float _seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            _seconds = seconds;
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
     }
 
@@ -617,7 +600,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)_time;
-        public static float unscaledTime => (float)_unscaledTime;
         public static float realtimeSinceStartup => (float)_unscaledTime;
         public static int frameCount { get; private set; }
 
@@ -652,19 +634,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -673,7 +648,6 @@ namespace UnityEngine
         private sealed class Pending
         {
             public Vector2 Position;
-            public int FingerId;
             public bool Began;
         }
 
@@ -685,17 +659,10 @@ namespace UnityEngine
         public static int touchCount => _touches.Length;
         public static Touch GetTouch(int index) => _touches[index];
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
-        public static bool GetKey(KeyCode key) => _keys.Contains(key);
-        public static Vector3 mousePosition => Vector3.zero;
 
         internal static void Queue(Vector2 position)
         {
-            int id = 0;
-            while (_pending.Any(p => p.FingerId == id))
-            {
-                id++;
-            }
-            _pending.Add(new Pending { Position = position, FingerId = id });
+            _pending.Add(new Pending { Position = position });
         }
 
         internal static void QueueKey(KeyCode key) => _pendingKeys.Add(key);
@@ -705,7 +672,7 @@ namespace UnityEngine
             List<Touch> touches = new List<Touch>();
             foreach (Pending p in _pending.ToArray())
             {
-                touches.Add(new Touch { fingerId = p.FingerId, position = p.Position, phase = p.Began ? TouchPhase.Ended : TouchPhase.Began });
+                touches.Add(new Touch { position = p.Position, phase = p.Began ? TouchPhase.Ended : TouchPhase.Began });
                 if (p.Began)
                 {
                     _pending.Remove(p);
@@ -731,17 +698,10 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             _bytes = bytes;
         }
-
-        public byte[] bytes => _bytes;
 
         public string text
         {
@@ -796,21 +756,12 @@ namespace UnityEngine
             return null;
         }
 
-        internal static GameObject BuildPrefab(GameObject asset, Transform parent, (Vector3, Quaternion)? placement)
+        internal static GameObject BuildPrefab(GameObject asset)
         {
             return Engine.Build(() =>
             {
                 GameObject root = _prefabs[asset._prefabPath]();
                 root.name = asset.name + "(Clone)";
-                if (placement != null)
-                {
-                    root.transform.position = placement.Value.Item1;
-                    root.transform.rotation = placement.Value.Item2;
-                }
-                if (parent != null)
-                {
-                    root.transform.SetParent(parent, false);
-                }
                 return root;
             });
         }
@@ -863,7 +814,6 @@ namespace UnityEngine.SceneManagement
                 (string name, AsyncOperation operation) = _pending[0];
                 if (!operation.allowSceneActivation)
                 {
-                    operation.progress = 0.9f;
                     return;
                 }
                 _pending.RemoveAt(0);
@@ -880,7 +830,6 @@ namespace UnityEngine.SceneManagement
                     return 0;
                 });
                 _active = new Scene(name);
-                operation.progress = 1f;
                 operation.isDone = true;
             }
         }

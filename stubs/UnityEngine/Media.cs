@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 using BigGustave;
 
@@ -10,8 +9,6 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
     }
@@ -32,15 +29,10 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
             Resize(width, height);
         }
 
-        public TextureFormat format { get; }
-
         public Color[] GetPixels() => (Color[])_pixels.Clone();
-
-        public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -53,8 +45,6 @@ namespace UnityEngine
                 Array.Copy(colors, row * blockWidth, _pixels, (y + row) * width + x, blockWidth);
             }
         }
-
-        public Color GetPixel(int x, int y) => _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 
         public void SetPixel(int x, int y, Color color)
         {
@@ -137,16 +127,9 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
 
-        public int depth { get; }
-
         public static RenderTexture active { get; set; }
-    }
-
-    public class Sprite : Object
-    {
     }
 
     public static class Caching
@@ -165,7 +148,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 _download = _http.GetByteArrayAsync(url);
@@ -184,8 +166,6 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-
-        public string url { get; }
 
         public bool isDone
         {
@@ -208,13 +188,9 @@ namespace UnityEngine
             }
         }
 
-        public float progress => isDone ? 1f : 0f;
-
         public string error => isDone ? _error : null;
 
         public byte[] bytes => isDone && _bytes != null ? _bytes : new byte[0];
-
-        public string text => Encoding.UTF8.GetString(bytes);
 
         public Texture2D texture
         {

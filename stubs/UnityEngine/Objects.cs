@@ -17,25 +17,10 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
@@ -118,14 +103,9 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Instantiate(Object original) => Clone(original, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, (position, rotation));
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, (position, rotation));
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-        private static Object Clone(Object original, Transform parent, (Vector3, Quaternion)? placement)
+        private static Object Clone(Object original)
         {
             if (!original)
             {
@@ -142,7 +122,7 @@ namespace UnityEngine
             {
                 throw new NotSupportedException("Instantiate of a live GameObject is not supported by the stand-in; instantiate a prefab from Resources.Load.");
             }
-            GameObject clone = Resources.BuildPrefab(asset, parent, placement);
+            GameObject clone = Resources.BuildPrefab(asset);
             if (original is Component)
             {
                 return clone.GetComponent(original.GetType());
@@ -196,10 +176,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
         }
@@ -219,7 +195,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public Transform transform => _transform;
         public bool activeSelf => _activeSelf;
 
@@ -309,8 +284,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
 
-        public Component[] GetComponents(Type type) => _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray();
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -363,12 +336,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (require.m_Type0 != null && GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component component;
@@ -394,10 +364,6 @@ namespace UnityEngine
             }
             return component;
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -463,18 +429,10 @@ namespace UnityEngine
 
         public bool CompareTag(string value) => _gameObject.CompareTag(value);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, options);
     }
 
     public class Behaviour : Component
@@ -504,20 +462,17 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour _owner;
         internal readonly IEnumerator _routine;
-        internal readonly string _methodName;
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal object _waitingFor;
         internal int _waitFrame;
-        internal float _resumeTime;
         internal int _version;
         internal bool _done;
         internal readonly List<Coroutine> _parents = new List<Coroutine>();
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             _owner = owner;
             _routine = routine;
-            _methodName = methodName;
             _stack.Push(routine);
         }
     }
@@ -526,7 +481,7 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
@@ -540,7 +495,7 @@ namespace UnityEngine
             }
             object[] args = method.GetParameters().Length == 1 ? new[] { value } : null;
             IEnumerator routine = (IEnumerator)Messages.Invoke(method, this, args);
-            return routine == null ? null : Coroutines.Start(this, routine, methodName);
+            return routine == null ? null : Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -548,25 +503,6 @@ namespace UnityEngine
             foreach (Coroutine c in _coroutines.ToArray())
             {
                 if (ReferenceEquals(c._routine, routine))
-                {
-                    Coroutines.Stop(c);
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine._owner == this)
-            {
-                Coroutines.Stop(routine);
-            }
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in _coroutines.ToArray())
-            {
-                if (c._methodName == methodName)
                 {
                     Coroutines.Stop(c);
                 }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public bool isKinematic { get; set; }
-        public Vector2 velocity { get; set; }
 
         public Vector2 position
         {
@@ -21,7 +20,6 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
@@ -78,34 +76,17 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct LayerMask
     {
         private static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-
         public static int NameToLayer(string layerName) => Array.IndexOf(_names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < _names.Length ? _names[layer] ?? string.Empty : string.Empty;
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
@@ -128,7 +109,6 @@ namespace UnityEngine
                 }
                 best = distance;
                 found = true;
-                hitInfo = new RaycastHit { collider = box, point = point, distance = Math.Max(0f, distance) };
             }
             return found;
         }

@@ -11,14 +11,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork = 2
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
-    }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
@@ -53,13 +45,10 @@ namespace UnityEngine
         }
 
         public static string version => "1.0.0";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static NetworkReachability internetReachability { get; set; }
         public static SystemLanguage systemLanguage { get; private set; }
 
         public static string temporaryCachePath => Ensure(_cacheDir);
-        public static string persistentDataPath => Ensure(_dataDir);
 
         internal static string PrefsFolder => _dataDir;
 
@@ -92,14 +81,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Write(string.Empty, message);
-        public static void Log(object message, Object context) => Write(string.Empty, message);
         public static void LogWarning(object message) => Write("[warning] ", message);
-        public static void LogWarning(object message, Object context) => Write("[warning] ", message);
         public static void LogError(object message) => Write("[error] ", message);
-        public static void LogError(object message, Object context) => Write("[error] ", message);
-        public static void LogFormat(string format, params object[] args) => Write(string.Empty, string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write("[warning] ", string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write("[error] ", string.Format(format, args));
 
         public static void LogException(Exception exception)
         {

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
     }
 
     public static class Social
@@ -19,13 +17,11 @@ namespace UnityEngine
         {
             public bool authenticated { get; private set; }
             public string userName { get; private set; } = string.Empty;
-            public string id { get; private set; } = "0";
 
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = true;
                 userName = "Player";
-                id = "1";
                 Debug.Log("Social.localUser.Authenticate " + userName);
                 callback?.Invoke(true);
             }

@@ -48,42 +48,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { _localRotation = Quaternion.Euler(value); }
-        }
-
         public Transform parent
         {
             get { return _parent; }
             set { SetParent(value, true); }
         }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t._parent != null)
-                {
-                    t = t._parent;
-                }
-                return t;
-            }
-        }
-
-        public int childCount => _children.Count;
-
-        public Transform GetChild(int index) => _children[index];
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -130,8 +99,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
         public void Rotate(Vector3 eulers)
         {
             Quaternion q = _localRotation * Quaternion.Euler(eulers);
@@ -154,18 +121,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string path) => Find(path);
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-            {
-                if (t == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
