@@ -37,7 +37,7 @@ namespace Firebase.Unity.Editor
     {
         public static void SetEditorDatabaseUrl(this FirebaseApp app, string url)
         {
-            Debug.Log("Firebase SetEditorDatabaseUrl " + url + " (recorded, never contacted)");
+            Debug.Log("Firebase SetEditorDatabaseUrl " + url + " (never contacted)");
         }
     }
 }
