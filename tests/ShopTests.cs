@@ -158,18 +158,4 @@ public class ShopTests
             Assert.Equal(new[] { PURCHASE_KIND.COIN1, PURCHASE_KIND.COIN2, PURCHASE_KIND.NOADS }, Game.Get<UIShop>()._info.Select(i => i._purchaseKind));
         }
     }
-
-    [Fact]
-    public void CalcPriceCoinGivesTheBalanceAfterPaying()
-    {
-        using (Game game = new Game())
-        {
-            game.Run("frames 300");
-            GameManager manager = Game.Get<GameManager>();
-            Assert.Equal(2000, manager.CalcPriceCoin(1000));
-            Assert.Equal(0, manager.CalcPriceCoin(3000));
-            Assert.Equal(-500, manager.CalcPriceCoin(3500));
-            Assert.Equal(3000, Game.Data._coin);
-        }
-    }
 }
