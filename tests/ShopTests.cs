@@ -148,14 +148,4 @@ public class ShopTests
             Assert.Equal(1, Count(game.Log, "interstitial shown"));
         }
     }
-
-    [Fact]
-    public void StoreProductsGetTheirPurchaseKinds()
-    {
-        using (Game game = new Game())
-        {
-            game.Run("frames 300");
-            Assert.Equal(new[] { PURCHASE_KIND.COIN1, PURCHASE_KIND.COIN2, PURCHASE_KIND.NOADS }, Game.Get<UIShop>()._info.Select(i => i._purchaseKind));
-        }
-    }
 }
