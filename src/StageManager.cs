@@ -298,6 +298,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 					SingletonMonoBehaviour<GameManager>.Instance._playData.SetFacebookLike(true);
 					SingletonMonoBehaviour<GameManager>.Instance._playData.SetCoin(1000);
 					SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
+					SingletonMonoBehaviour<IngameUIController>.Instance.RefreshCoin();
 					StartCoroutine("FacebookLikeReward");
 				}
 			}

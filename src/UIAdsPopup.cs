@@ -41,6 +41,7 @@ public class UIAdsPopup : SingletonMonoBehaviour<UIAdsPopup>
 			SingletonMonoBehaviour<GameManager>.Instance._adsPopupCount++;
 			SingletonMonoBehaviour<GameManager>.Instance._playData.SetCoin(SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._adsCoinCount);
 			SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
+			SingletonMonoBehaviour<IngameUIController>.Instance.RefreshCoin();
 			SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(string.Format(SingletonMonoBehaviour<MessageManager>.
 			Instance.GetMessage(12), SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._adsCoinCount), BUTTON_KIND.OK);
 		});

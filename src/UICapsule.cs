@@ -99,6 +99,7 @@ public class UICapsule : SingletonMonoBehaviour<UICapsule> {
     // is interrupted.
     SingletonMonoBehaviour<GameManager>.Instance._playData.SetCoin(-SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._gambleMoneyCount);
     SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
+    SingletonMonoBehaviour<IngameUIController>.Instance.RefreshCoin();
     SingletonMonoBehaviour<UICharacter>.Instance._epicEffect.SetActive(false);
 
     _popup.SetActive(true);

@@ -104,6 +104,7 @@ public class CharacterTests
                 Game.Data.SetOwnCharacter(id);
             game.Run("click CharacterButton", "click CharacterCapsuleButton");
             Assert.Equal(2000, Game.Data._coin);
+            Assert.Equal("2,000", Game.Get<IngameUIController>()._myCoinLabel.text);
         }
         using (Game game = new Game(folder: folder))
         {

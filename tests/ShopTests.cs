@@ -102,6 +102,7 @@ public class ShopTests
             long coins = Game.Data._coin;
             game.Run("click ShowAdButton");
             Assert.Contains("PopupLabel: You got 500 coins!", game.Show());
+            Assert.Contains(string.Format("ResultMyCoinLabel: {0:#,##0}", Game.Data._coin), game.Show());
             Assert.DoesNotContain("AdsLabel", game.Show());
             Assert.Equal(1, Game.Get<GameManager>()._adsPopupCount);
             Game.Get<GameManager>().LoadPlayInfo();

@@ -225,6 +225,7 @@ public class SocialTests
             game.Run("click LikeButton", "focus off", "focus on", "frames 2");
             Assert.Contains("Application.OpenURL https://www.facebook.com/example.arcade", game.Log);
             Assert.Equal(4000, Game.Data._coin);
+            Assert.Contains("MyCoinLabel: 4,000", game.Show());
             Assert.Contains(string.Format(Game.Get<MessageManager>().GetMessage(12), 1000), game.Show());
             folder = game.Folder;
         }
