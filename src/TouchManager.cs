@@ -68,6 +68,7 @@ public class TouchManager : SingletonMonoBehaviour<TouchManager>
 				{
 					case TouchPhase.Began:
 						_touchPosition = currentTouch.position;
+						SingletonMonoBehaviour<FeedBackUI>.Instance.SetFeedBackUI(_touchPosition, SingletonMonoBehaviour<IngameUIController>.Instance._uiCamera);
 						// The first tap of a first-time player closes the tutorial, saves that it
 						// was seen, launches and steers, then stops handling touches for this
 						// frame.

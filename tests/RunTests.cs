@@ -342,10 +342,10 @@ public class RunTests
 	}
 
 	[Fact]
-	public void FeedBackShowsThenReturnsAfterAFifth()
+	public void TapInARunShowsFeedBackThenReturnsItAfterAFifth()
 	{
 		using Game game = Lobby();
-		Game.Get<FeedBackUI>().SetFeedBackUI(new Vector2(460f, 740f), Game.Get<IngameUIController>()._uiCamera);
+		game.Run("click StartButton", "tap 460 740");
 		FeedBackObject feedback = Find<FeedBackObject>();
 		Assert.True(Vector3.Distance(new Vector3(100f, 100f, 0f), feedback._transform.position) < 0.01f);
 		Assert.Equal(Find<FeedBackUI>().transform, feedback._transform.parent);
