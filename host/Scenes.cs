@@ -1,4 +1,4 @@
-// The Unity player's part: the scenes Init, Title and InGame and the prefabs the game loads, built
+// The Unity player's part: the scenes Init, Title, loading and InGame and the prefabs the game loads, built
 // as the editor's scene and prefab files would hold them. Art and sound are blank placeholders.
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +13,7 @@ public static class Scenes
     {
         SceneManager.Register("Init", BuildInit);
         SceneManager.Register("Title", BuildTitle);
+        SceneManager.Register("loading", BuildLoading);
         SceneManager.Register("InGame", BuildInGame);
         foreach (POOL_NAME poolName in System.Enum.GetValues(typeof(POOL_NAME)))
         {
@@ -183,6 +184,11 @@ public static class Scenes
         GameObject title = new GameObject("TitleManager");
         title.AddComponent<TitleManager>();
         Label("TitleLabel", title.transform, 0f, 200f).text = "TITLE";
+    }
+
+    static void BuildLoading()
+    {
+        new GameObject("LoadingManager").AddComponent<LoadingManager>();
     }
 
     static void BuildInGame()

@@ -290,6 +290,16 @@ public class StartupTests
             Assert.Equal("InGame", loaded);
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
             Assert.False(manager._isLoading);
+
+            // Through the loading scene the delegate runs once it is loaded and again with the target.
+            List<string> scenes = new List<string>();
+            manager.LoadLevel("InGame", () => scenes.Add(SceneManager.GetActiveScene().name), true);
+            game.Run("frames 300");
+            Assert.Equal(new[] { "loading", "InGame" }, scenes);
+            Assert.Equal(GAME_STATUS.LOBBY, Game.Stage._gameStatus);
+            manager.LoadLevel("Title", () => loaded = SceneManager.GetActiveScene().name);
+            game.Run("frames 10");
+            Assert.Equal("Title", loaded);
         }
     }
 }
