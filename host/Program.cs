@@ -135,6 +135,13 @@ public static class Commands
         SoundManager sound = UnityEngine.Object.FindObjectOfType<SoundManager>();
         if (sound != null && sound._bgmSource.isPlaying)
             sb.AppendLine("music: " + sound._bgmSource.clip.name);
+        StringBuilder buttons = new StringBuilder("buttons:");
+        foreach (GameObject obj in Engine.Objects)
+        {
+            if (obj.activeInHierarchy && obj.GetComponent<UIButtonClick>() != null)
+                buttons.Append(" " + obj.name);
+        }
+        sb.AppendLine(buttons.ToString());
         foreach (GameObject obj in Engine.Objects)
         {
             UILabel label = obj.GetComponent<UILabel>();

@@ -13,6 +13,7 @@ public class HostTests
             Assert.Contains("status: LOBBY", lobby);
             Assert.Contains("coins: 3000  best: 0", lobby);
             Assert.Contains("StartButtonLabel: TAP TO START", lobby);
+            Assert.Matches("buttons: StartButton .*CharacterButton", lobby);
 
             game.Run("click StartButton", "tap 100 640", "frames 30");
             Assert.Equal(GAME_STATUS.PLAY, Game.Stage._gameStatus);
