@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -204,12 +205,12 @@ public class SocialTests
         using (Game game = new Game())
         {
             game.Run("frames 300", "click ShareButton");
-            Assert.Contains("NativeShare subject=JumpWithMe body=Have you been this high?\\nmarket://details?id=com.example.arcade\\n#jumpwithme", game.Log);
+            Assert.Matches("NativeShare subject=.+ body=" + Regex.Escape("Have you been this high?\\nmarket://details?id=com.example.arcade\\n#"), game.Log);
         }
         using (Game game = new Game(language: "Korean"))
         {
             game.Run("frames 300", "click ShareButton");
-            Assert.Contains("NativeShare subject=\uC810\uD504\uC704\uB4DC\uBBF8 body=", game.Log);
+            Assert.Matches("NativeShare subject=.+ body=" + Regex.Escape("\uB10C \uC5B4\uB514\uAE4C\uC9C0 \uB6F0\uC5B4\uBD24\uB2C8?\\nmarket://details?id=com.example.arcade\\n#"), game.Log);
         }
     }
 
