@@ -5,35 +5,21 @@ namespace Firebase.Database
 {
     public sealed class DataSnapshot
     {
-        internal DataSnapshot(string key, object value)
+        internal DataSnapshot(object value)
         {
-            Key = key;
             Value = value;
         }
 
-        public string Key { get; private set; }
-
         public object Value { get; private set; }
-
-        public bool Exists
-        {
-            get { return Value != null; }
-        }
 
         public DataSnapshot Child(string path)
         {
-            string[] segments = FirebaseDatabase.SplitPath(path);
-            return new DataSnapshot(segments.Length == 0 ? Key : segments[segments.Length - 1], FirebaseDatabase.Get(Value, segments));
+            return new DataSnapshot(FirebaseDatabase.Get(Value, FirebaseDatabase.SplitPath(path)));
         }
 
         public string GetRawJsonValue()
         {
             return Value == null ? null : JsonSerializer.Serialize(Value);
-        }
-
-        public override string ToString()
-        {
-            return "DataSnapshot { key = " + Key + ", value = " + (GetRawJsonValue() ?? "null") + " }";
         }
     }
 }

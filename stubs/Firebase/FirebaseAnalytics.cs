@@ -39,11 +39,8 @@ namespace Firebase.Analytics
         public const string ParameterValue = "value";
         public const string UserPropertySignUpMethod = "sign_up_method";
 
-        private static bool _collectionEnabled = true;
-
         public static void SetAnalyticsCollectionEnabled(bool enabled)
         {
-            _collectionEnabled = enabled;
             Debug.Log("Firebase.Analytics SetAnalyticsCollectionEnabled " + (enabled ? "true" : "false"));
         }
 
@@ -75,7 +72,7 @@ namespace Firebase.Analytics
 
         private static void Send(string what)
         {
-            Debug.Log("Firebase.Analytics " + (_collectionEnabled ? what : "not sent (collection disabled): " + what));
+            Debug.Log("Firebase.Analytics " + what);
         }
     }
 }

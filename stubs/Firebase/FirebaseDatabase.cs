@@ -1,6 +1,5 @@
-// Stand-in for the Firebase Realtime Database SDK: serves the JSON tree of a local file; updates stay in this process.
+// Stand-in for the Firebase Realtime Database SDK: serves the JSON tree of a local file and writes nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -14,9 +13,6 @@ namespace Firebase.Database
     public sealed class FirebaseDatabase
     {
         private static FirebaseDatabase _defaultInstance;
-
-        private readonly List<KeyValuePair<string, object>> _updates = new List<KeyValuePair<string, object>>();
-        private readonly Dictionary<string, EventHandler<ChildChangedEventArgs>> _childChanged = new Dictionary<string, EventHandler<ChildChangedEventArgs>>();
 
         public static FirebaseDatabase DefaultInstance
         {
@@ -39,92 +35,9 @@ namespace Firebase.Database
 
         internal object ReadTree()
         {
-            object tree;
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
             {
-                tree = FromJson(doc.RootElement);
-            }
-            return ApplyUpdates(tree);
-        }
-
-        private object ApplyUpdates(object tree)
-        {
-            foreach (KeyValuePair<string, object> update in _updates)
-            {
-                tree = SetAt(tree, SplitPath(update.Key), 0, Normalize(update.Value));
-            }
-            return tree;
-        }
-
-        internal void Update(string basePath, IDictionary<string, object> update)
-        {
-            var changed = new List<string>();
-            foreach (KeyValuePair<string, object> entry in update)
-            {
-                string path = JoinPath(basePath, entry.Key);
-                _updates.Add(new KeyValuePair<string, object>(path, Normalize(entry.Value)));
-                changed.Add(path);
-            }
-            Debug.Log("Firebase.Database UpdateChildrenAsync /" + basePath + " " + string.Join(", ", update.Keys));
-
-            var raised = new List<KeyValuePair<string, EventHandler<ChildChangedEventArgs>>>(_childChanged);
-            if (raised.Count == 0)
-            {
-                return;
-            }
-            object tree;
-            try
-            {
-                tree = ReadTree();
-            }
-            catch (Exception)
-            {
-                tree = ApplyUpdates(null);
-            }
-            foreach (KeyValuePair<string, EventHandler<ChildChangedEventArgs>> listener in raised)
-            {
-                string[] listened = SplitPath(listener.Key);
-                var children = new List<string>();
-                foreach (string path in changed)
-                {
-                    string[] segments = SplitPath(path);
-                    if (segments.Length > listened.Length && segments.Take(listened.Length).SequenceEqual(listened) && !children.Contains(segments[listened.Length]))
-                    {
-                        children.Add(segments[listened.Length]);
-                    }
-                }
-                var parent = new DataSnapshot(listened.LastOrDefault(), Get(tree, listened));
-                foreach (string child in children)
-                {
-                    DataSnapshot snapshot = parent.Child(child);
-                    if (!snapshot.Exists)
-                    {
-                        continue;
-                    }
-                    listener.Value(new DatabaseReference(this, listener.Key), new ChildChangedEventArgs());
-                }
-            }
-        }
-
-        internal void AddChildChanged(string path, EventHandler<ChildChangedEventArgs> handler)
-        {
-            _childChanged.TryGetValue(path, out EventHandler<ChildChangedEventArgs> current);
-            _childChanged[path] = current + handler;
-        }
-
-        internal void RemoveChildChanged(string path, EventHandler<ChildChangedEventArgs> handler)
-        {
-            if (_childChanged.TryGetValue(path, out EventHandler<ChildChangedEventArgs> current))
-            {
-                current -= handler;
-                if (current == null)
-                {
-                    _childChanged.Remove(path);
-                }
-                else
-                {
-                    _childChanged[path] = current;
-                }
+                return FromJson(doc.RootElement);
             }
         }
 
@@ -158,43 +71,6 @@ namespace Firebase.Database
             return node;
         }
 
-        private static object SetAt(object node, string[] segments, int depth, object value)
-        {
-            if (depth == segments.Length)
-            {
-                return value;
-            }
-            string segment = segments[depth];
-            if (node is List<object> list && int.TryParse(segment, NumberStyles.None, CultureInfo.InvariantCulture, out int index) && index < list.Count)
-            {
-                list[index] = SetAt(list[index], segments, depth + 1, value);
-                return list;
-            }
-            Dictionary<string, object> map = node as Dictionary<string, object>;
-            if (map == null)
-            {
-                map = new Dictionary<string, object>();
-                if (node is List<object> items)
-                {
-                    for (int i = 0; i < items.Count; i++)
-                    {
-                        map[i.ToString(CultureInfo.InvariantCulture)] = items[i];
-                    }
-                }
-            }
-            map.TryGetValue(segment, out object child);
-            object updated = SetAt(child, segments, depth + 1, value);
-            if (updated == null)
-            {
-                map.Remove(segment);
-            }
-            else
-            {
-                map[segment] = updated;
-            }
-            return map.Count == 0 ? null : map;
-        }
-
         private static object FromJson(JsonElement element)
         {
             switch (element.ValueKind)
@@ -224,45 +100,6 @@ namespace Firebase.Database
                     return null;
             }
         }
-
-        internal static object Normalize(object value)
-        {
-            switch (value)
-            {
-                case null:
-                case string _:
-                case bool _:
-                case long _:
-                case double _:
-                    return value;
-                case int _:
-                case short _:
-                case byte _:
-                case sbyte _:
-                case ushort _:
-                case uint _:
-                case ulong _:
-                    return Convert.ToInt64(value, CultureInfo.InvariantCulture);
-                case float _:
-                case decimal _:
-                    return Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                case IDictionary dictionary:
-                    var map = new Dictionary<string, object>();
-                    foreach (DictionaryEntry entry in dictionary)
-                    {
-                        object child = Normalize(entry.Value);
-                        if (child != null)
-                        {
-                            map[Convert.ToString(entry.Key, CultureInfo.InvariantCulture)] = child;
-                        }
-                    }
-                    return map.Count == 0 ? null : map;
-                case IEnumerable items:
-                    return items.Cast<object>().Select(Normalize).ToList();
-                default:
-                    return Convert.ToString(value, CultureInfo.InvariantCulture);
-            }
-        }
     }
 
     public sealed class DatabaseReference
@@ -276,21 +113,12 @@ namespace Firebase.Database
             _path = path;
         }
 
-        public string Key
-        {
-            get { return FirebaseDatabase.SplitPath(_path).LastOrDefault(); }
-        }
-
         public DatabaseReference Child(string pathString)
         {
             return new DatabaseReference(_database, FirebaseDatabase.JoinPath(_path, pathString));
         }
 
-        public event EventHandler<ChildChangedEventArgs> ChildChanged
-        {
-            add { _database.AddChildChanged(_path, value); }
-            remove { _database.RemoveChildChanged(_path, value); }
-        }
+        public event EventHandler<ChildChangedEventArgs> ChildChanged;
 
         public Task<DataSnapshot> GetValueAsync()
         {
@@ -305,18 +133,12 @@ namespace Firebase.Database
                 Debug.Log("Firebase.Database read failed: " + e.Message);
                 return Task.FromException<DataSnapshot>(new DatabaseException("cannot read " + FirebaseDatabase.FilePath, e));
             }
-            return Task.FromResult(new DataSnapshot(Key, FirebaseDatabase.Get(tree, FirebaseDatabase.SplitPath(_path))));
+            return Task.FromResult(new DataSnapshot(FirebaseDatabase.Get(tree, FirebaseDatabase.SplitPath(_path))));
         }
 
         public Task UpdateChildrenAsync(IDictionary<string, object> update)
         {
-            _database.Update(_path, update);
             return Task.CompletedTask;
-        }
-
-        public override string ToString()
-        {
-            return "/" + _path;
         }
     }
 
