@@ -2,18 +2,11 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
 
 namespace SimpleJSON
 {
     public abstract class JSONNode
     {
-        internal const byte ObjectTag = 2;
-        internal const byte StringTag = 3;
-        internal const byte NumberTag = 4;
-        internal const byte BoolTag = 5;
-        internal const byte NullTag = 6;
-
         public virtual JSONNode this[int aIndex]
         {
             get { return new JSONLazyCreator(this); }
@@ -29,7 +22,6 @@ namespace SimpleJSON
         public virtual string Value
         {
             get { return string.Empty; }
-            set { }
         }
 
         public virtual int Count
@@ -71,7 +63,6 @@ namespace SimpleJSON
                 }
                 return (int)AsDouble;
             }
-            set { Value = value.ToString(CultureInfo.InvariantCulture); }
         }
 
         public virtual double AsDouble
@@ -81,10 +72,7 @@ namespace SimpleJSON
                 double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d);
                 return d;
             }
-            set { Value = value.ToString("R", CultureInfo.InvariantCulture); }
         }
-
-        public abstract override string ToString();
 
         public virtual string ToString(string aPrefix)
         {
@@ -96,35 +84,8 @@ namespace SimpleJSON
             return ToString();
         }
 
-        public abstract void Serialize(BinaryWriter aWriter);
-
-        internal static string Escape(string text)
+        public virtual void Serialize(BinaryWriter aWriter)
         {
-            var sb = new StringBuilder(text.Length + 2);
-            foreach (char c in text)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c < ' ')
-                        {
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        }
-                        else
-                        {
-                            sb.Append(c);
-                        }
-                        break;
-                }
-            }
-            return sb.ToString();
         }
     }
 }
