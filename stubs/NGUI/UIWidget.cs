@@ -1,24 +1,15 @@
-// Stand-in for the NGUI widget library: the widget base (colour, alpha, size, edge anchors) and its sprite, label and texture kinds.
+// Stand-in for the NGUI widget library: the widget base (colour, alpha, size, edge anchor offsets) and its sprite, label and texture kinds.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
     public class AnchorPoint
     {
-        public Transform target;
-        public float relative;
         public int absolute;
-
-        public AnchorPoint(float relative)
-        {
-            this.relative = relative;
-        }
     }
 
-    public AnchorPoint leftAnchor = new AnchorPoint(0f);
-    public AnchorPoint rightAnchor = new AnchorPoint(1f);
-    public AnchorPoint bottomAnchor = new AnchorPoint(0f);
-    public AnchorPoint topAnchor = new AnchorPoint(1f);
+    public AnchorPoint bottomAnchor = new AnchorPoint();
+    public AnchorPoint topAnchor = new AnchorPoint();
 
     private Color _color = Color.white;
     private int _width = 100;
@@ -48,44 +39,8 @@ public class UIWidget : MonoBehaviour
         set { _height = Mathf.Max(0, value); }
     }
 
-    // Places the edges anchored to a target: edge = target's edge at 'relative' (0 = left/bottom, 1 = right/top) + 'absolute'.
     public void ResetAnchors()
     {
-        Vector3 position = transform.localPosition;
-        if (leftAnchor.target != null && rightAnchor.target != null)
-        {
-            float left = Edge(leftAnchor, true);
-            float right = Edge(rightAnchor, true);
-            width = Mathf.RoundToInt(right - left);
-            position.x = (left + right) * 0.5f;
-        }
-        if (bottomAnchor.target != null && topAnchor.target != null)
-        {
-            float bottom = Edge(bottomAnchor, false);
-            float top = Edge(topAnchor, false);
-            height = Mathf.RoundToInt(top - bottom);
-            position.y = (bottom + top) * 0.5f;
-        }
-        transform.localPosition = position;
-    }
-
-    private static float Edge(AnchorPoint anchor, bool horizontal)
-    {
-        UIWidget widget = anchor.target.GetComponent<UIWidget>();
-        float size;
-        float centre;
-        if (widget != null)
-        {
-            size = horizontal ? widget.width : widget.height;
-            centre = horizontal ? anchor.target.localPosition.x : anchor.target.localPosition.y;
-        }
-        else
-        {
-            UIRoot root = anchor.target.GetComponentInParent<UIRoot>();
-            size = horizontal ? (root != null ? root.manualWidth : Screen.width) : (root != null ? root.manualHeight : Screen.height);
-            centre = 0f;
-        }
-        return centre - size * 0.5f + size * anchor.relative + anchor.absolute;
     }
 }
 
@@ -121,6 +76,5 @@ public class UITexture : UIWidget
             }
             return _material;
         }
-        set { _material = value; }
     }
 }
