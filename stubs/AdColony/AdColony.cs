@@ -1,4 +1,4 @@
-// Stand-in for the AdColony rewarded-ad plugin: configured zones have an ad ready at once; a show logs itself and grants the reward.
+// Stand-in for the AdColony rewarded-ad plugin: an ad is ready at once; a show logs itself and grants the reward.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -38,8 +38,6 @@ namespace AdColony
 
         public static event Action<List<Zone>> OnConfigurationCompleted;
         public static event Action<InterstitialAd> OnRequestInterstitial;
-        public static event Action<string> OnRequestInterstitialFailedWithZone;
-        public static event Action<InterstitialAd> OnOpened;
         public static event Action<InterstitialAd> OnClosed;
         public static event Action<string, bool, string, int> OnRewardGranted;
 
@@ -54,12 +52,6 @@ namespace AdColony
 
         public static void RequestInterstitialAd(string zoneId, AdOptions adOptions)
         {
-            if (!_zones.Contains(zoneId))
-            {
-                Debug.Log("AdColony no ad for unconfigured zone " + zoneId);
-                OnRequestInterstitialFailedWithZone?.Invoke(zoneId);
-                return;
-            }
             OnRequestInterstitial?.Invoke(new InterstitialAd(zoneId));
         }
 
@@ -72,7 +64,6 @@ namespace AdColony
             }
             ad.Expired = true;
             Debug.Log("AdColony rewarded ad shown " + ad.ZoneId);
-            OnOpened?.Invoke(ad);
             OnRewardGranted?.Invoke(ad.ZoneId, true, "coin", 1);
             OnClosed?.Invoke(ad);
         }
