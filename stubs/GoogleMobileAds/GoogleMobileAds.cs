@@ -98,7 +98,6 @@ namespace GoogleMobileAds.Api
     {
         private readonly string _adUnitId;
         private bool _loaded;
-        private bool _destroyed;
 
         public InterstitialAd(string adUnitId)
         {
@@ -106,17 +105,11 @@ namespace GoogleMobileAds.Api
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request)
         {
-            if (_destroyed)
-            {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
-                return;
-            }
             _loaded = true;
             Debug.Log("GoogleMobileAds interstitial loaded " + _adUnitId);
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -124,7 +117,7 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded()
         {
-            return _loaded && !_destroyed;
+            return _loaded;
         }
 
         public void Show()
@@ -142,7 +135,6 @@ namespace GoogleMobileAds.Api
 
         public void Destroy()
         {
-            _destroyed = true;
             _loaded = false;
             Debug.Log("GoogleMobileAds interstitial destroyed");
         }
