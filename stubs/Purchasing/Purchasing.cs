@@ -21,13 +21,11 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        ProductUnavailable,
         PaymentDeclined,
     }
 
     public enum InitializationFailureReason
     {
-        NoProductsAvailable,
     }
 
     public interface IPurchasingModule
@@ -171,12 +169,6 @@ namespace UnityEngine.Purchasing
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (builder._products.Count == 0)
-            {
-                Debug.Log("Purchasing Initialize failed: no products");
-                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                return;
-            }
             var products = new Product[builder._products.Count];
             for (int i = 0; i < products.Length; i++)
             {
@@ -207,15 +199,7 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(string productId)
             {
-                Product product = products.WithID(productId);
-                if (product == null)
-                {
-                    Debug.Log("Purchasing InitiatePurchase " + productId);
-                    var unknown = new ProductDefinition(productId, ProductType.Consumable);
-                    _listener.OnPurchaseFailed(new Product(unknown, new ProductMetadata(0m)), PurchaseFailureReason.ProductUnavailable);
-                    return;
-                }
-                InitiatePurchase(product);
+                InitiatePurchase(products.WithID(productId));
             }
 
             public void InitiatePurchase(Product product)
