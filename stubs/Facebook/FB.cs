@@ -9,18 +9,15 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            IsInitialized = true;
             Debug.Log("Facebook Init");
             onInitComplete?.Invoke();
         }
 
         public static void ActivateApp()
         {
-            Debug.Log(IsInitialized ? "Facebook ActivateApp" : "Facebook ActivateApp ignored: FB.Init not called");
+            Debug.Log("Facebook ActivateApp");
         }
     }
 }
