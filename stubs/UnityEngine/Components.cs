@@ -127,8 +127,7 @@ namespace UnityEngine
         public string name { get; }
         public AnimationClip clip { get; }
         public float length => clip.length;
-        public float speed { get; set; } = 1f;
-        public float time => _playing ? (Time.time - _startTime) * speed : 0f;
+        public float time => _playing ? Time.time - _startTime : 0f;
     }
 
     public class Animation : Behaviour

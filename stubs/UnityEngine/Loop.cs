@@ -587,7 +587,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Time
@@ -812,10 +811,6 @@ namespace UnityEngine.SceneManagement
             while (_pending.Count > 0)
             {
                 (string name, AsyncOperation operation) = _pending[0];
-                if (!operation.allowSceneActivation)
-                {
-                    return;
-                }
                 _pending.RemoveAt(0);
                 foreach (GameObject go in World.Objects.ToArray())
                 {

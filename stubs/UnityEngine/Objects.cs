@@ -408,7 +408,6 @@ namespace UnityEngine
         public string tag
         {
             get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
         }
 
         internal override string GetName() => _gameObject != null ? _gameObject.name : base.GetName();

@@ -20,17 +20,11 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        public Vector2 offset { get; set; }
-
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
         internal Vector2 Center
         {
-            get
-            {
-                Vector3 scale = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * scale.x, offset.y * scale.y);
-            }
+            get { return transform.position; }
         }
     }
 

@@ -49,8 +49,7 @@ namespace UnityEngine
             JsonObject root = new JsonObject();
             foreach (KeyValuePair<string, object> pair in Values)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-                root[pair.Key] = new JsonObject { ["type"] = type, ["value"] = JsonUtility.Primitive(pair.Value) };
+                root[pair.Key] = new JsonObject { ["value"] = JsonUtility.Primitive(pair.Value) };
             }
             Directory.CreateDirectory(Application.PrefsFolder);
             File.WriteAllText(FilePath, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
@@ -78,19 +77,7 @@ namespace UnityEngine
             {
                 foreach (KeyValuePair<string, JsonNode> pair in JsonNode.Parse(File.ReadAllText(FilePath)).AsObject())
                 {
-                    JsonNode value = pair.Value["value"];
-                    switch ((string)pair.Value["type"])
-                    {
-                        case "int":
-                            values[pair.Key] = (int)value;
-                            break;
-                        case "float":
-                            values[pair.Key] = (float)value;
-                            break;
-                        default:
-                            values[pair.Key] = (string)value;
-                            break;
-                    }
+                    values[pair.Key] = (string)pair.Value["value"];
                 }
             }
             catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is FormatException)
