@@ -21,11 +21,11 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> _values;
+        private static Dictionary<string, string> _values;
 
         private static string FilePath => Path.Combine(Application.PrefsFolder, "prefs.json");
 
-        private static Dictionary<string, object> Values
+        private static Dictionary<string, string> Values
         {
             get
             {
@@ -40,16 +40,16 @@ namespace UnityEngine
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static string GetString(string key) => GetString(key, string.Empty);
-        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string value) ? value : defaultValue;
 
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
 
         public static void Save()
         {
             JsonObject root = new JsonObject();
-            foreach (KeyValuePair<string, object> pair in Values)
+            foreach (KeyValuePair<string, string> pair in Values)
             {
-                root[pair.Key] = new JsonObject { ["value"] = JsonUtility.Primitive(pair.Value) };
+                root[pair.Key] = new JsonObject { ["value"] = pair.Value };
             }
             Directory.CreateDirectory(Application.PrefsFolder);
             File.WriteAllText(FilePath, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
@@ -60,15 +60,15 @@ namespace UnityEngine
             _values = null;
         }
 
-        private static void Set(string key, object value)
+        private static void Set(string key, string value)
         {
             Values[key] = value;
             Save();
         }
 
-        private static Dictionary<string, object> Read()
+        private static Dictionary<string, string> Read()
         {
-            Dictionary<string, object> values = new Dictionary<string, object>();
+            Dictionary<string, string> values = new Dictionary<string, string>();
             if (!File.Exists(FilePath))
             {
                 return values;
