@@ -378,6 +378,9 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 				}
 			}
 		}
+		// A layout left above the top by moving down is replaced, so the list index stays the
+		// layout's _verticalIndex.
+		_moduleItemList.RemoveRange(_currentTopIndex,_moduleItemList.Count-_currentTopIndex);
 		_moduleItemList.Add(info);
 		return info;
 	}

@@ -62,7 +62,7 @@ public class CModule : MonoBehaviour
 					if(_isWarning == true)
 					{
 						_warning = ObjectPool.Instance.GetObject(POOL_NAME.WARNING).SetTarget(_obj);
-						_objList.Add(_warning);
+						_warningObj.Add(_warning);
 					}
 					break;
 

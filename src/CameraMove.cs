@@ -67,6 +67,7 @@ public class CameraMove : MonoBehaviour
 			fs += Time.deltaTime * 3;
 			yield return null;
 		}
+		_camera.orthographicSize = 10;
 	}
 
 	/// <summary>

@@ -86,9 +86,9 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 		switch (runKind)
 		{
 			case RUN_KIND.REMOVE:
-				// The new entry was just added at the end. With more than one entry, only the head
-				// is stopped and removed, and whatever is now the head is started.
-				if (m_Dic[kind].Count > 1)
+				// The new entry was just added at the end. Every entry before it is stopped and
+				// removed, so the new one is the head that is started.
+				while (m_Dic[kind].Count > 1)
 				{
 					CoroutineInfo r_CoroutineInfo = m_Dic[kind][0];
 					StopCoroutine(r_CoroutineInfo.coroutine);

@@ -75,6 +75,8 @@ public class Magnetic:MonoBehaviour{
 	private IEnumerator ActiveProc(){
 		_fs = 0f;
 		Vector3 Pos = SingletonMonoBehaviour<StageManager>.Instance._player._transform.position;
+		// Coins still flying from the last magnet are pulled on by this one.
+		_getList.AddRange(_remainList);
 		_remainList.Clear();
 		while(_fs < _time){
 			_fs += Time.deltaTime;
@@ -200,6 +202,9 @@ public class Magnetic:MonoBehaviour{
 			_twinkleProc = null;
 		}
 		if(null != _effect){
+			for(int i=0;i<_renderer.Length;i++){
+				_renderer[i].enabled = true;
+			}
 			_effect.ObjectOff();
 			_effect = null;
 		}

@@ -105,6 +105,7 @@ public class Shield:MonoBehaviour{
 			_twinkleProc = null;
 		}
 		if(null != _shieldEff){
+			_renderer.enabled = true;
 			_shieldEff.ObjectOff();
 			_shieldEff = null;
 		}

@@ -493,7 +493,7 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
             _dragDirection = DRAG_DIRECTION.NONE;
         }
 
-        while (fs < _fixedSpeed) {
+        while (fs < 1.0f) {
             fs += Time.deltaTime * bias;
             _objectParent.localPosition = NGUIMath.SpringLerp(_currPos, _descPos, 8, fs);
             SmoothScale();

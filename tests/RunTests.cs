@@ -127,6 +127,15 @@ public class RunTests
 		Until(game, () => Status != GAME_STATUS.PLAY);
 		Assert.Equal(DIRECTION.DOWN, Player._direction);
 		Assert.True(Count<ItemEff>() == 0 && Count<MagneticOffEff>() == 1);
+		// A shield ended while its last second blinks leaves the effect shown for the next one.
+		Shield shield = Player.GetComponentInChildren<Shield>();
+		shield.SetActive(1f);
+		Renderer glow = Find<ItemEff>()._particle.GetComponent<Renderer>();
+		game.Run("frames 8");
+		Assert.False(glow.enabled);
+		shield.End();
+		shield.SetActive(5f);
+		Assert.True(glow.enabled);
 	}
 
 	[Fact]
@@ -142,7 +151,7 @@ public class RunTests
 				Put<CCoin>(0f, 2f + i);
 			game.Run("frames 20", "tap 100 640");
 			Until(game, () => Status != GAME_STATUS.PLAY);
-			Assert.True(Status == GAME_STATUS.RESULT && Count<Hit>() == 1);
+			Assert.True(Status == GAME_STATUS.RESULT && Count<Hit>() == 1 && Count<Warning>() == 0);
 			Assert.NotEqual(new Vector3(0f, 4f, 0f), Stage._mainCamera.transform.localPosition);
 			game.Run("frames 1");
 			Assert.Equal(GAME_STATUS.END, Status);
@@ -230,16 +239,26 @@ public class RunTests
 	{
 		using Game game = Lobby();
 		Transform first = GameObject.Find("Module0").transform;
-		Func<string> items = () => string.Join(" ", first.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.localPosition.ToString()).OrderBy(s => s));
-		string layout = items();
+		Func<Transform, string> items = skip => string.Join(" ", first.Cast<Transform>().Where(t => t.gameObject.activeSelf && t != skip).Select(t => t.localPosition.ToString()).OrderBy(s => s));
+		string layout = items(null);
 		DIRECTION[] moves = { DIRECTION.DOWN, DIRECTION.UP, DIRECTION.UP, DIRECTION.DOWN, DIRECTION.DOWN, DIRECTION.DOWN };
 		string[] rings = { "20 60 100 140", "180 60 100 140", "180 220 100 140", "180 60 100 140", "20 60 100 140", "20 60 100 140" };
 		for (int i = 0; i < moves.Length; i++)
 		{
 			Game.Get<ModuleManager>().CheckModule(moves[i]);
 			Assert.Equal(rings[i], Modules());
-			Assert.Equal(rings[i].StartsWith("20 "), layout == items());
+			Assert.Equal(rings[i].StartsWith("20 "), layout == items(null));
 		}
+		// Up again after coming down: a coin eaten at the new top stays eaten when a later move
+		// down rebuilds that module.
+		Game.Get<ModuleManager>().CheckModule(DIRECTION.UP);
+		CCoin coin = first.GetComponentInChildren<CCoin>();
+		coin.Eat();
+		string kept = items(coin._transform);
+		for (int i = 0; i < 4; i++)
+			Game.Get<ModuleManager>().CheckModule(DIRECTION.UP);
+		Game.Get<ModuleManager>().CheckModule(DIRECTION.DOWN);
+		Assert.Equal(kept, items(null));
 	}
 
 	[Fact]
@@ -386,5 +405,13 @@ public class RunTests
 		log.Clear();
 		game.Run("frames 1");
 		Assert.Equal("B C", string.Join(" ", log));
+		// A REMOVE while one runs and another waits drops both and starts the new one.
+		manager.RunCoroutine(alpha, Counting(log, "E"), CoroutineMgr.RUN_KIND.WAIT);
+		manager.RunCoroutine(alpha, Counting(log, "F"), CoroutineMgr.RUN_KIND.WAIT);
+		log.Clear();
+		manager.RunCoroutine(alpha, Counting(log, "G"));
+		Assert.Equal(1, manager.GetRemainCountOrRemove(alpha));
+		game.Run("frames 1");
+		Assert.Equal("G B C G", string.Join(" ", log));
 	}
 }
