@@ -115,7 +115,9 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
         // Callers wait on this flag. OnGameInfo sets it back to true on both success and failure.
         _getGameInfo = false;
 
-        _reference.Child(_gameInfo).GetValueAsync().ContinueWith(OnGameInfo);
+        // A read whose data is missing a value throws in OnGameInfo; it is then taken as a failed read.
+        _reference.Child(_gameInfo).GetValueAsync().ContinueWith(OnGameInfo)
+            .ContinueWith(task => OnGameInfo(System.Threading.Tasks.Task.FromException<DataSnapshot>(task.Exception)), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
     }
 
     private void OnGameInfo(System.Threading.Tasks.Task<DataSnapshot> task)
@@ -141,29 +143,29 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
             string gv = string.Empty;
             string sv = string.Empty;
 
-            // Three-part versions become one integer, and a one-digit last part is padded with 0.
-            // For example, "1.2.3" becomes 1203 and "1.2.13" becomes 1213, so 1.2.3 < 1.2.13.
+            // Three-part versions become one integer, each part after the first padded to two
+            // digits: "1.2.3" becomes 10203 and "1.2.13" becomes 10213, so 1.2.3 < 1.2.13.
             if(gameVersion[gameVersion.Length - 1].Length == 1)
             {
-                gv = string.Format("{0}{1}0{2}", gameVersion[0], gameVersion[1], gameVersion[2]);
+                gv = string.Format("{0}{1}0{2}", gameVersion[0], gameVersion[1].PadLeft(2, '0'), gameVersion[2]);
             }
             else
             {
                 for (int i = 0; i < gameVersion.Length; i++)
                 {
-                    gv = string.Format("{0}{1}", gv, gameVersion[i]);
+                    gv = string.Format("{0}{1}", gv, gameVersion[i].PadLeft(2, '0'));
                 }
             }
 
             if (serverVersion[serverVersion.Length - 1].Length == 1)
             {
-                sv = string.Format("{0}{1}0{2}", serverVersion[0], serverVersion[1], serverVersion[2]);
+                sv = string.Format("{0}{1}0{2}", serverVersion[0], serverVersion[1].PadLeft(2, '0'), serverVersion[2]);
             }
             else
             {
                 for (int i = 0; i < serverVersion.Length; i++)
                 {
-                    sv = string.Format("{0}{1}", sv, serverVersion[i]);
+                    sv = string.Format("{0}{1}", sv, serverVersion[i].PadLeft(2, '0'));
                 }
             }
 

@@ -157,9 +157,8 @@ public class GameData : SingletonMonoBehaviour<GameData>
 
 		List<List<string>> readData = new List<List<string>>();
 
-		// Lines are split on '\r' and then '\n' is removed. So the file needs CR or CRLF line
-		// ends, or it is read as one line.
-		string[] strTemps = strContents.Split('\r');
+		// Lines are split on '\r' and '\n', so CR, LF and CRLF line ends all read.
+		string[] strTemps = strContents.Split('\r', '\n');
 		for (int i = 0; i < strTemps.Length; ++i)
 		{
 			// 개행문자 제거
@@ -294,6 +293,11 @@ public class GameData : SingletonMonoBehaviour<GameData>
 
 		List<Hashtable> select = (hashItemListData[strTable] as List<Hashtable>);
 		List<Hashtable> result = new List<Hashtable>();
+
+		if(select == null)
+		{
+			return gameData;
+		}
 
 		if(string.IsNullOrEmpty(strWhere))
 		{

@@ -215,6 +215,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     {
         _isGetTime = true;
         _utcDateTime = DateTime.UtcNow;
+        _preTime = Time.realtimeSinceStartup;
         _admobDelay = GetUtcTime().Ticks;
 
         SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance.GetGameInfo();

@@ -117,7 +117,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 		// refers to the destroyed object.
 		if (charData.Count <= 0)
 		{
-			Debug.LogError("character data is null = " + pp._id);
+			Debug.LogError("character data is null = " + SingletonMonoBehaviour<GameManager>.Instance._playData._characterId);
 			return;
 		}
 		pp._id = SingletonMonoBehaviour<GameManager>.Instance._playData._characterId;

@@ -99,7 +99,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             // least that long and must differ in those characters.
             string localUrl = string.Format("{0}/{1}.png", Application.temporaryCachePath, url.Substring(url.Length - 10, 10));
             // Try the local copy first. Any error falls through to the network download below.
-            using (WWW asset = WWW.LoadFromCacheOrDownload(localUrl, 1))
+            using (WWW asset = new WWW("file://" + localUrl))
             {
                 yield return asset;
                 if (asset.error == null)
@@ -137,6 +137,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
                     // Without this, a failed download would leave the loop below waiting forever.
                     ClosePopup(string.Empty);
                 }
+                www.Dispose();
             }
             yield return null;
             SingletonMonoBehaviour<GameManager>.Instance.OffLoading();

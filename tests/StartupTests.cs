@@ -64,6 +64,7 @@ public class StartupTests
     [Fact]
     public void NoNetworkOffersRetryUntilTheFifthCheckQuitsAndARetryOnlineGoesOn()
     {
+        DateTime start = DateTime.UtcNow;
         using (Game game = new Game())
         {
             game.Run("network off", "frames 300");
@@ -78,6 +79,8 @@ public class StartupTests
             Assert.False(Remote._getGameInfo);
             game.Run("frames 1");
             Assert.True(Remote._getGameInfo);
+            // The clock starts from the device's time at this read, not that plus the time since start.
+            Assert.InRange(Manager._admobDelay, start.Ticks, DateTime.UtcNow.Ticks);
             game.Run("frames 300");
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
             Assert.Equal(GAME_STATUS.LOBBY, Game.Stage._gameStatus);
@@ -111,7 +114,7 @@ public class StartupTests
     [Fact]
     public void EqualOrOlderServerVersionsNeedNoUpdate()
     {
-        foreach (string version in new[] { "1.0.0", "0.9.9", "0.10.0", "1.0.1" })
+        foreach (string version in new[] { "1.0.0", "0.9.9", "0.10.0", "0.10.10", "1.0.1" })
         {
             string folder;
             string database = Database(version, out folder);
@@ -137,6 +140,19 @@ public class StartupTests
             Assert.False(Manager._isUpdate);
             Assert.Empty(Manager._noticeIndex);
             Assert.True(Manager._canAdmob);
+        }
+        // Data that lacks a value is a failed read too, not a wait that never ends.
+        string folder;
+        string database = Database("1.0.0", out folder);
+        JsonNode db = JsonNode.Parse(File.ReadAllText(database));
+        db["GameInfo"].AsObject().Remove("AdsCoin");
+        File.WriteAllText(database, db.ToJsonString());
+        using (Game game = new Game(folder: folder, database: database))
+        {
+            game.Run("frames 300");
+            Assert.Equal(GAME_STATUS.LOBBY, Game.Stage._gameStatus);
+            Assert.Equal(1, Remote._dataVersionCode);
+            Assert.Empty(Manager._noticeIndex);
         }
     }
 

@@ -165,8 +165,6 @@ namespace UnityEngine
             _done = true;
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
-
         public bool isDone
         {
             get
