@@ -115,7 +115,7 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
         // Callers wait on this flag. OnGameInfo sets it back to true on both success and failure.
         _getGameInfo = false;
 
-        // A read whose data is missing a value throws in OnGameInfo; it is then taken as a failed read.
+        // Data missing a value makes OnGameInfo throw; that read is then taken as a failed one.
         _reference.Child(_gameInfo).GetValueAsync().ContinueWith(OnGameInfo)
             .ContinueWith(task => OnGameInfo(System.Threading.Tasks.Task.FromException<DataSnapshot>(task.Exception)), System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
     }
