@@ -11,8 +11,8 @@ public struct PATTERN_POS{
 	public CUSTOM_VECTOR2[] pos;
 }
 
-public struct MOUDLE_ITEM{
-	public MOUDLE_ITEM(bool value){
+public struct MODULE_ITEM{
+	public MODULE_ITEM(bool value){
 		_info = new Dictionary<int,ITEM_INFO>();
 	}
 	public Dictionary<int,ITEM_INFO> _info;
@@ -53,7 +53,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 	//モジュールを生成するためのスクリプト
 	private CModule[] _modules;
 	//情報を記録しておくリスト
-	private List<MOUDLE_ITEM> _moduleItemList = new List<MOUDLE_ITEM>();
+	private List<MODULE_ITEM> _moduleItemList = new List<MODULE_ITEM>();
 	private List<HURDLE_INFO> _hurdleInfo = new List<HURDLE_INFO>();
 	public List<Vector3> _hurdlePosition = new List<Vector3>();
 
@@ -178,7 +178,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 	/// Random layout: each of the 40 rows is visited once in random order, and a row gets coins or
 	/// hurdles when its index is divisible by the matching interval.
 	/// </summary>
-	public MOUDLE_ITEM AddInfo(int oneLineCoin,int coinInterval,int oneLineHurdle,int hurdleInterval,int widthRandom,bool isRandomeOneLine = false){
+	public MODULE_ITEM AddInfo(int oneLineCoin,int coinInterval,int oneLineHurdle,int hurdleInterval,int widthRandom,bool isRandomeOneLine = false){
 
 		for(short i=0;i<_verticalLine;i++){
 			_verticalRandom.Add(i);
@@ -189,7 +189,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 		short maxHorizontal = (short)(widthRandom+1);
 		// Lanes run from -widthRandom to +widthRandom, so widthRandom 3 gives 7 lanes.
 		int horizontalLine = (widthRandom*2)+1;
-		int f = 0;
+		int vertical = 0;
 
 		//何箇所埋め込むかをランダムに
 		if(isRandomeOneLine){
@@ -197,7 +197,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 		}
 		oneLineCoin = Mathf.Min(oneLineCoin,horizontalLine);
 
-		MOUDLE_ITEM info = new MOUDLE_ITEM(true);
+		MODULE_ITEM info = new MODULE_ITEM(true);
 		while(_verticalRandom.Count > 0){
 			rand1 = Random.Range(0,_verticalRandom.Count);
 			_isHorizontalInit = false;
@@ -211,15 +211,15 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 					//ランダムの横を取得
 					rand2 = Random.Range(0,_horizontalRandom.Count);
 					ITEM_INFO itemInfo = new ITEM_INFO();
-					f = _verticalRandom[rand1];
-					itemInfo._y = f;
+					vertical = _verticalRandom[rand1];
+					itemInfo._y = vertical;
 					itemInfo._x = (_xPoses*_horizontalRandom[rand2]);
 					itemInfo._kind = ITEM_KIND.COIN;
 					itemInfo._isEat = false;
 					itemInfo._verticalIndex = _currentTopIndex;
 					// The id is row times lane count plus lane index, so it is unique per cell;
 					// with 7 lanes, row 2 lane 4 gives 18.
-					itemInfo._id = (f*horizontalLine)+_horizontalIndexValue[rand2];
+					itemInfo._id = (vertical*horizontalLine)+_horizontalIndexValue[rand2];
 					info._info.Add(itemInfo._id,itemInfo);
 					//横ランダム制御表から、挿入データを削除
 					_horizontalRandom.RemoveAt(rand2);
@@ -236,13 +236,13 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 					//ランダムの横を取得
 					rand2 = Random.Range(0,_horizontalRandom.Count);
 					ITEM_INFO itemInfo = new ITEM_INFO();
-					f = _verticalRandom[rand1];
-					itemInfo._y = f;
+					vertical = _verticalRandom[rand1];
+					itemInfo._y = vertical;
 					itemInfo._x = (_xPoses*_horizontalRandom[rand2]);
 					itemInfo._kind = ITEM_KIND.HUDLE;
 					itemInfo._isEat = false;
 					itemInfo._verticalIndex = _currentTopIndex;
-					itemInfo._id = (f*horizontalLine)+_horizontalIndexValue[rand2];
+					itemInfo._id = (vertical*horizontalLine)+_horizontalIndexValue[rand2];
 					info._info.Add(itemInfo._id,itemInfo);
 					//横ランダム制御表から、挿入データを削除
 					_horizontalRandom.RemoveAt(rand2);
@@ -259,7 +259,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 	}
 
 	//アイテムの埋め込み
-	public MOUDLE_ITEM AddInfo(COIN_PATTERN pattern,int oneLineHurdle,int hurdleInterval,int cloudInterval,int widthRandom){
+	public MODULE_ITEM AddInfo(COIN_PATTERN pattern,int oneLineHurdle,int hurdleInterval,int cloudInterval,int widthRandom){
 		int vertical = 0;		//縦
 		int rand1 = 0;
 		int rand2 = 0;
@@ -267,7 +267,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 		short maxHorizontal = (short)(widthRandom+1);
 		int horizontalLine = (widthRandom*2)+1;
 
-		MOUDLE_ITEM info = new MOUDLE_ITEM(true);
+		MODULE_ITEM info = new MODULE_ITEM(true);
 		PATTERN_POS[] pos = GetPattern(pattern,horizontalLine);
 		bool isItem = false;
 		// About 30% of modules get a power-up.
@@ -346,7 +346,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 						continue;
 					}
 					itemInfo._x = (_xPoses*_horizontalRandom[_randomIndex[rand1]]);
-					itemInfo._kind = ((ITEM_KIND)Random.Range(0,2)==0?ITEM_KIND.CLOUD:ITEM_KIND.CLOUD2);
+					itemInfo._kind = (Random.Range(0,2)==0?ITEM_KIND.CLOUD:ITEM_KIND.CLOUD2);
 					itemInfo._isEat = false;
 					itemInfo._verticalIndex = _currentTopIndex;
 					info._info.Add(itemInfo._id,itemInfo);
@@ -386,7 +386,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 	}
 
 	private ITEM_KIND GetItem(){
-		return (ITEM_KIND)(Random.Range(0,2)==0?ITEM_KIND.MAGNETIC:ITEM_KIND.SHIELD);
+		return (Random.Range(0,2)==0?ITEM_KIND.MAGNETIC:ITEM_KIND.SHIELD);
 	}
 
 	private HURDLE_INFO[] GetHurdleInfo(float start,float end){
@@ -436,7 +436,6 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 	//モジュールパターン出生地
 	//-----------------------------
 	private PATTERN_POS[] GetPattern(COIN_PATTERN pattern,int width){
-		bool rc = true;
 		PATTERN_POS[] pos = new PATTERN_POS[_verticalLine];
 
 		switch(pattern){
@@ -445,15 +444,15 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 			// rows.
 			width = Mathf.Min(width,20);
 			int widthValue = width*2;
-			int shortsVertical = (20-(widthValue/2));
-			int longVertical = (widthValue%2==1)?(shortsVertical+widthValue):((shortsVertical+widthValue)-1);
+			int startVertical = (20-(widthValue/2));
+			int endVertical = (widthValue%2==1)?(startVertical+widthValue):((startVertical+widthValue)-1);
 			int horizontal = width -1;
 			int addCount = 0;
-			bool isZeroFuck = false;
+			bool isReverse = false;
 			for(int i=0;i<_verticalLine;i++){
 				pos[i] = new PATTERN_POS(1);
-				if(i >= shortsVertical && i < longVertical){
-					if(!isZeroFuck){
+				if(i >= startVertical && i < endVertical){
+					if(!isReverse){
 						pos[i].pos[0] = new CUSTOM_VECTOR2(horizontal--,i);
 					}else{
 						pos[i].pos[0] = new CUSTOM_VECTOR2(horizontal++,i);
@@ -462,7 +461,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 						horizontal = 0;
 						addCount++;
 					}else if(addCount == 1){
-						isZeroFuck = true;
+						isReverse = true;
 						horizontal = 1;
 						addCount++;
 					}
@@ -474,15 +473,15 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 		case COIN_PATTERN.LEFT_RIGHT:
 			width = Mathf.Min(width,20);
 			int widthValue2 = width*2;
-			int shorsVertical2 = (20-(widthValue2/2));
-			int longVertical2 = shorsVertical2+widthValue2;
+			int startVertical2 = (20-(widthValue2/2));
+			int endVertical2 = startVertical2+widthValue2;
 			int horizontal2 = 0;
 			int addCount2 = 0;
-			bool isWidthFuck = false;
+			bool isReverse2 = false;
 			for(int i=0;i<_verticalLine;i++){
 				pos[i] = new PATTERN_POS(1);
-				if(i >= shorsVertical2 && i < longVertical2){
-					if(!isWidthFuck){
+				if(i >= startVertical2 && i < endVertical2){
+					if(!isReverse2){
 						pos[i].pos[0] = new CUSTOM_VECTOR2(horizontal2++,i);
 					}else{
 						pos[i].pos[0] = new CUSTOM_VECTOR2(horizontal2--,i);
@@ -491,7 +490,7 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 						horizontal2 = width-1;
 						addCount2++;
 					}else if(addCount2 == 1){
-						isWidthFuck = true;
+						isReverse2 = true;
 						horizontal2 = width-2;
 						addCount2++;
 					}
@@ -502,10 +501,10 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 			break;
 		case COIN_PATTERN.LEFT_RIGHT_ZIGZAG:
 			int horizontalZigZag = 0;
-			bool isAdd = false;
+			bool isReverseZigZag = false;
 			for(int i=0;i<_verticalLine;i++){
 				pos[i] = new PATTERN_POS(1);
-				if(!isAdd){
+				if(!isReverseZigZag){
 					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZag++,i);
 				}else{
 					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZag--,i);
@@ -513,35 +512,35 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 				//変更位置
 				if(horizontalZigZag >= width){
 					horizontalZigZag = width-2;
-					isAdd = true;
+					isReverseZigZag = true;
 				}
 				//変更位置
 				if(horizontalZigZag < 0){
 					horizontalZigZag = 1;
-					isAdd = false;
+					isReverseZigZag = false;
 				}
 			}
 
 			break;
 		case COIN_PATTERN.RIGHT_LEFT_ZIGZAG:
-			int horizontalZigZagFuck = width-1;
-			bool isAddFuck = false;
+			int horizontalZigZag2 = width-1;
+			bool isReverseZigZag2 = false;
 			for(int i=0;i<_verticalLine;i++){
 				pos[i] = new PATTERN_POS(1);
-				if(!isAddFuck){
-					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZagFuck--,i);
+				if(!isReverseZigZag2){
+					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZag2--,i);
 				}else{
-					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZagFuck++,i);
+					pos[i].pos[0] = new CUSTOM_VECTOR2(horizontalZigZag2++,i);
 				}
 				//変更位置
-				if(horizontalZigZagFuck >= width){
-					horizontalZigZagFuck = width-2;
-					isAddFuck = false;
+				if(horizontalZigZag2 >= width){
+					horizontalZigZag2 = width-2;
+					isReverseZigZag2 = false;
 				}
 				//変更位置
-				if(horizontalZigZagFuck < 0){
-					horizontalZigZagFuck = 1;
-					isAddFuck = true;
+				if(horizontalZigZag2 < 0){
+					horizontalZigZag2 = 1;
+					isReverseZigZag2 = true;
 				}
 			}
 
@@ -549,56 +548,56 @@ public class ModuleManager:SingletonMonoBehaviour<ModuleManager>{
 		case COIN_PATTERN.ZIGZAG:
 			// Rows alternate between even lanes starting at 0 and odd lanes starting at 1; width 7
 			// gives 4 coins, then 3.
-			int widthRed = Mathf.CeilToInt(width/2f);
-			int widthZomi = widthRed-1;
-			bool isRedsDead = true;
+			int widthEven = Mathf.CeilToInt(width/2f);
+			int widthOdd = widthEven-1;
+			bool isEvenLane = true;
 			int count = 0;
 			for(int i=0;i<_verticalLine;i++){
-				if(isRedsDead){
+				if(isEvenLane){
 					count = 0;
-					pos[i] = new PATTERN_POS(widthRed);
+					pos[i] = new PATTERN_POS(widthEven);
 				}else{
 					count = 1;
-					pos[i] = new PATTERN_POS(widthZomi);
+					pos[i] = new PATTERN_POS(widthOdd);
 				}
 				for(int j=0;j<pos[i].lineCount;j++){
 					pos[i].pos[j] = new CUSTOM_VECTOR2(count,i);
 					count += 2;
 				}
-				isRedsDead ^= rc;
+				isEvenLane = !isEvenLane;
 			}
 			break;
 		case COIN_PATTERN.X:
 			// Two lanes move toward each other and back, making a crossing; when they meet only
 			// one coin is placed.
-			int widthFuck = 0;
-			int widthEor = width-1;
-			bool isFuck = false;
+			int widthFromLeft = 0;
+			int widthFromRight = width-1;
+			bool isReverseX = false;
 			for(int i=0;i<_verticalLine;i++){
-				if(widthFuck == widthEor){
+				if(widthFromLeft == widthFromRight){
 					pos[i] = new PATTERN_POS(1);
-					pos[i].pos[0] = new CUSTOM_VECTOR2(widthFuck,i);
+					pos[i].pos[0] = new CUSTOM_VECTOR2(widthFromLeft,i);
 				}else{
 					pos[i] = new PATTERN_POS(2);
-					pos[i].pos[0] = new CUSTOM_VECTOR2(widthFuck,i);
-					pos[i].pos[1] = new CUSTOM_VECTOR2(widthEor,i);
+					pos[i].pos[0] = new CUSTOM_VECTOR2(widthFromLeft,i);
+					pos[i].pos[1] = new CUSTOM_VECTOR2(widthFromRight,i);
 				}
 
-				if(!isFuck){
-					widthFuck++;
-					widthEor--;
-					if(widthFuck > width-1){
-						widthFuck = width-2;
-						widthEor = 1;
-						isFuck = true;
+				if(!isReverseX){
+					widthFromLeft++;
+					widthFromRight--;
+					if(widthFromLeft > width-1){
+						widthFromLeft = width-2;
+						widthFromRight = 1;
+						isReverseX = true;
 					}
 				}else{
-					widthFuck--;
-					widthEor++;
-					if(widthFuck < 0){
-						widthFuck = 1;
-						widthEor = width-2;
-						isFuck = false;
+					widthFromLeft--;
+					widthFromRight++;
+					if(widthFromLeft < 0){
+						widthFromLeft = 1;
+						widthFromRight = width-2;
+						isReverseX = false;
 					}
 				}
 			}

@@ -23,7 +23,7 @@ public class CModule : MonoBehaviour
 	/// Returns every object placed by the previous call to its pool before placing new ones, so a
 	/// chunk can be reused at a new position without piling up objects.
 	/// </summary>
-	public void Init(Vector3 localPosition, MOUDLE_ITEM item, bool _isWarning)
+	public void Init(Vector3 localPosition, MODULE_ITEM item, bool _isWarning)
 	{
 		for(int i = 0; i < _objList.Count; i++)
 		{

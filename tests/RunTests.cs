@@ -220,7 +220,7 @@ public class RunTests
 			for (COIN_PATTERN pattern = 0; pattern < COIN_PATTERN.SIZE; pattern++)
 			{
 				// At top index 4 the rows hold 160 to 199 m: the table's 175 m (3 birds) and 195 m (2).
-				MOUDLE_ITEM layout = Game.Get<ModuleManager>().AddInfo(pattern, 3, 0, 4, width);
+				MODULE_ITEM layout = Game.Get<ModuleManager>().AddInfo(pattern, 3, 0, 4, width);
 				foreach (KeyValuePair<int, ITEM_INFO> pair in layout._info)
 				{
 					int lane = Mathf.RoundToInt(pair.Value._x / 1.8f) + width;
