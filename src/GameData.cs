@@ -89,8 +89,8 @@ public class GameData : SingletonMonoBehaviour<GameData>
 
 		List<Hashtable> listData = new List<Hashtable>();
 
-		bool flag2 = false;
-		int flag3 = 0;
+		bool isIndexKey = false;
+		int keyIndex = 0;
 
 		// A row with fewer cells than the header, or a repeated header name, throws here. The
 		// catch ends the loop but keeps the rows already read.
@@ -101,18 +101,18 @@ public class GameData : SingletonMonoBehaviour<GameData>
 				Hashtable hashData = new Hashtable();
 				List<string> rowData = readData[i];
 
-				if(flag2)
+				if(isIndexKey)
 				{
 					for (int k = 0; k < rowName.Count; k++)
 					{
-						hashData.Add(flag3++, rowData[k]);
+						hashData.Add(keyIndex++, rowData[k]);
 					}
 				}
 				else
 				{
 					for (int j = 0; j < rowName.Count; j++)
 					{
-						flag3 = j;
+						keyIndex = j;
 						hashData.Add(rowName[j], rowData[j]);
 					}
 				}
@@ -220,11 +220,11 @@ public class GameData : SingletonMonoBehaviour<GameData>
 		string strOrderBy = string.Empty;
 		string strLimit = string.Empty;
 
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
-		bool flag5 = false;
-		bool flag6 = false;
+		bool isSelect = false;
+		bool isFrom = false;
+		bool isWhere = false;
+		bool isOrderBy = false;
+		bool isLimit = false;
 
 		for (int i = 0; i < strQuries.Length; i++)
 		{
@@ -235,23 +235,23 @@ public class GameData : SingletonMonoBehaviour<GameData>
 				switch (hashQueryKeywords[strQuries[i].ToLower()])
 				{
 					case ENUM_QUERY_KEYWORDS.eSelect:
-						flag2 = true;
+						isSelect = true;
 						continue;
 
 					case ENUM_QUERY_KEYWORDS.eFrom:
-						flag3 = true;
+						isFrom = true;
 						continue;
 
 					case ENUM_QUERY_KEYWORDS.eWhere:
-						flag4 = true;
+						isWhere = true;
 						continue;
 
 					case ENUM_QUERY_KEYWORDS.eOrderBy:
-						flag5 = true;
+						isOrderBy = true;
 						continue;
 
 					case ENUM_QUERY_KEYWORDS.eLimit:
-						flag6 = true;
+						isLimit = true;
 						continue;
 
                     default:
@@ -264,26 +264,26 @@ public class GameData : SingletonMonoBehaviour<GameData>
 
 			// Checks run from the latest clause back to the earliest, so once a later clause has
 			// begun, every following token belongs to it.
-			if (flag6)
+			if (isLimit)
             {
 				strLimit = string.Format("{0}{1}", strLimit, strQuries[i]);
 			}
-			else if(flag5)
+			else if(isOrderBy)
 			{
 				strOrderBy = string.Format("{0}{1}/", strOrderBy, strQuries[i]);
 			}
-			else if(flag4)
+			else if(isWhere)
 			{
 				// Where tokens are joined with '/'. This leaves an empty last element after the
 				// split.
 				strWhere = string.Format("{0}{1}/", strWhere, strQuries[i]);
 			}
-			else if(flag3)
+			else if(isFrom)
 			{
 				// Only the last token after "from" is kept as the table name.
 				strTable = strQuries[i];
 			}
-			else if(flag2)
+			else if(isSelect)
 			{
 				// Select tokens are joined with no separator, so "id, name" and "id,name" both
 				// give the columns id and name.
@@ -491,8 +491,7 @@ public class GameData : SingletonMonoBehaviour<GameData>
 
 			for (int i = nStart; i < nMax; i++)
             {
-				Hashtable temp = result[i];
-				limitData.Add(temp);
+				limitData.Add(result[i]);
 			}
 
 			result = limitData;
