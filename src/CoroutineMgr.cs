@@ -53,16 +53,16 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 	/// 코루틴 등록하기
 	/// </summary>
 	/// <param name="kind">코루틴 등록명</param>
-	/// <param name="Coroutine">코루틴</param>
+	/// <param name="coroutine">코루틴</param>
 	/// <param name="runKind">코루틴 등록명에 등록 된 코루틴이 존재 하면, [REMOVE : 기존의 코루틴을 지우고 새롭게 등록] [WAIT : 기존의 코루틴이 끝나면 새롭게 등록]</param>
 	/// <returns></returns>
-	public CoroutineInfo RunCoroutine(KIND kind, IEnumerator Coroutine, RUN_KIND runKind = RUN_KIND.REMOVE)
+	public CoroutineInfo RunCoroutine(KIND kind, IEnumerator coroutine, RUN_KIND runKind = RUN_KIND.REMOVE)
 	{
 		// Dictionary에 넣기
 		if (m_Dic.ContainsKey(kind) == true)
 		{
 			CoroutineInfo coroutineInfo = new CoroutineInfo();
-			coroutineInfo.coroutine = Coroutine;
+			coroutineInfo.coroutine = coroutine;
 			coroutineInfo.Index = m_Index++;
 			coroutineInfo.runKind = runKind;
 			coroutineInfo.keyKind = kind;
@@ -71,16 +71,16 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 		}
 		else
 		{
-			List<CoroutineInfo> l = new List<CoroutineInfo>();
+			List<CoroutineInfo> list = new List<CoroutineInfo>();
 
 			CoroutineInfo coroutineInfo = new CoroutineInfo();
-			coroutineInfo.coroutine = Coroutine;
+			coroutineInfo.coroutine = coroutine;
 			coroutineInfo.Index = m_Index++;
 			coroutineInfo.runKind = runKind;
 			coroutineInfo.keyKind = kind;
 
-			l.Add(coroutineInfo);
-			m_Dic.Add(kind, l);
+			list.Add(coroutineInfo);
+			m_Dic.Add(kind, list);
 		}
 
 		switch (runKind)
@@ -90,13 +90,11 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 				// removed, so the new one is the head that is started.
 				while (m_Dic[kind].Count > 1)
 				{
-					CoroutineInfo r_CoroutineInfo = m_Dic[kind][0];
-					StopCoroutine(r_CoroutineInfo.coroutine);
+					StopCoroutine(m_Dic[kind][0].coroutine);
 					m_Dic[kind].Remove(m_Dic[kind][0]);
 				}
 
-				CoroutineInfo coroutineInfo = m_Dic[kind][0];
-				StartCoroutine(coroutineInfo.coroutine);
+				StartCoroutine(m_Dic[kind][0].coroutine);
 				return m_Dic[kind][0];
 
 			case RUN_KIND.WAIT:
@@ -104,8 +102,7 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 				// and the caller gets the running head, not its own entry.
 				if (m_Dic[kind].Count <= 1)
 				{
-					CoroutineInfo coroutineInfo2 = m_Dic[kind][0];
-					StartCoroutine(coroutineInfo2.coroutine);
+					StartCoroutine(m_Dic[kind][0].coroutine);
 					return m_Dic[kind][0];
 				}
 				else
@@ -124,24 +121,24 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 	/// <param name="coroutineInfo"></param>
 	public CoroutineInfo resultCoroutine(CoroutineInfo coroutineInfo)
 	{
-		KIND _kind = coroutineInfo.keyKind;
-		if (m_Dic.ContainsKey(_kind) == true)
+		KIND kind = coroutineInfo.keyKind;
+		if (m_Dic.ContainsKey(kind) == true)
 		{
-			for (int i = 0; i < m_Dic[_kind].Count; i++)
+			for (int i = 0; i < m_Dic[kind].Count; i++)
 			{
-				if(coroutineInfo.Index == m_Dic[_kind][i].Index)
+				if(coroutineInfo.Index == m_Dic[kind][i].Index)
 				{
-					m_Dic[_kind].RemoveAt(i);
+					m_Dic[kind].RemoveAt(i);
 					break;
 				}
 			}
 
-			if (m_Dic[_kind].Count > 0)
+			if (m_Dic[kind].Count > 0)
 			{
-				if (m_Dic[_kind][0].runKind == RUN_KIND.WAIT)
+				if (m_Dic[kind][0].runKind == RUN_KIND.WAIT)
 				{
-					StartCoroutine(m_Dic[_kind][0].coroutine);
-					return m_Dic[_kind][0];
+					StartCoroutine(m_Dic[kind][0].coroutine);
+					return m_Dic[kind][0];
 				}
 			}
 		}
@@ -184,13 +181,13 @@ public class CoroutineMgr : SingletonMonoBehaviour<CoroutineMgr>
 	{
 		if (m_Dic.ContainsKey(key) == true)
 		{
-			int a = m_Dic[key].Count;
-			if (isRemove && a > limitCount)
+			int count = m_Dic[key].Count;
+			if (isRemove && count > limitCount)
 			{
 				removeCoroutine(key);
 			}
 			
-			return a;
+			return count;
 		}
 		else
 		{
