@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Text;
 
 public class CPlayer : MonoBehaviour
 {
@@ -30,7 +29,6 @@ public class CPlayer : MonoBehaviour
     private Vector3 _footPos;
 
     private float _rotSpeed = 3;
-    private StringBuilder _sb = new StringBuilder();
     public GameObject _gameobject
     {
         get;
@@ -711,10 +709,7 @@ public class CPlayer : MonoBehaviour
         if(true == _isDeath)
             return;
         
-        _sb.Length = 0;
-        _sb.Append(col.tag);
-
-        switch(_sb.ToString())
+        switch(col.tag)
         {            
             case COIN :
                 ObjectPool.Instance.GetObject(POOL_NAME.COINPARTICLE).SetPosition(_transform.position);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using System.Text;
 using Firebase;
 using Firebase.Database;
 using Firebase.Unity.Editor;
@@ -44,7 +43,6 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
 
     private string _os;
 
-    private StringBuilder _sb = new StringBuilder();
     private Action<object, bool> _action;
 
     private bool _isEventAdded = false;
@@ -136,9 +134,7 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
             string[] gameVersion = SingletonMonoBehaviour<GameManager>.Instance._gameVersion.Split('.');
 
             //Version
-            _sb.Length = 0;
-            _sb.AppendFormat("{0}/{1}", _os, _version);
-            string[] serverVersion = task.Result.Child(_sb.ToString()).Value.ToString().Split('.');
+            string[] serverVersion = task.Result.Child(string.Format("{0}/{1}", _os, _version)).Value.ToString().Split('.');
 
             string gv = string.Empty;
             string sv = string.Empty;
@@ -179,12 +175,9 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
             }
 
             //Notice
-            _sb.Length = 0;
-            _sb.AppendFormat("{0}/{1}", _os, _notice);
-
             // The notice node holds Count plus Url_n and Link_n keys numbered from 1. The arrays
             // get Count slots, so Count 0 gives empty arrays.
-            JSONNode node = JSON.Parse(task.Result.Child(_sb.ToString()).GetRawJsonValue());
+            JSONNode node = JSON.Parse(task.Result.Child(string.Format("{0}/{1}", _os, _notice)).GetRawJsonValue());
 
             int _count = node[_notiCount].AsInt;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using System.Text;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -40,7 +39,6 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 	public bool _isAdShow;
 	private float _gcTime;
 	public UITexture _screenShot;
-	StringBuilder _sb = new StringBuilder();
 	protected override void Awake()
 	{
 		// Without the persistent GameManager the scene cannot run, so the Init scene is loaded
@@ -67,8 +65,6 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 		InitPlayer();
 		SingletonMonoBehaviour<ModuleManager>.Instance.Init();
 		SetGameStatus(GAME_STATUS.LOBBY);
-		_sb.Length = 0;
-		_sb.Append("Trampoline");
 		// The best-jump marker is placed at the stored best height; the y coordinate equals the
 		// distance in units, e.g. a best of 42 puts the marker at y = 42.
 		if (SingletonMonoBehaviour<GameManager>.Instance._playData._bestDistance > 10)
@@ -110,7 +106,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 		{
 			Destroy(_player._gameobject);
 		}
-		PLAYER_PROPERTY pp = new PLAYER_PROPERTY();
+		PLAYER_PROPERTY property = new PLAYER_PROPERTY();
 		List<Hashtable> charData = SingletonMonoBehaviour<GameData>.Instance.
 			GetGameData(string.Format("select * from character where id = '{0}'", SingletonMonoBehaviour<GameManager>.Instance._playData._characterId.ToString().Replace("'", "''")));
 		// With no row the old player is already destroyed and no new one is made, so _player still
@@ -120,22 +116,22 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 			Debug.LogError("character data is null = " + SingletonMonoBehaviour<GameManager>.Instance._playData._characterId);
 			return;
 		}
-		pp._id = SingletonMonoBehaviour<GameManager>.Instance._playData._characterId;
-		pp._name = charData[0]["name"].ToString();
-		pp._effectKind = (EFFECT_KIND)Convert.ToInt32(charData[0]["efftype"].ToString());
+		property._id = SingletonMonoBehaviour<GameManager>.Instance._playData._characterId;
+		property._name = charData[0]["name"].ToString();
+		property._effectKind = (EFFECT_KIND)Convert.ToInt32(charData[0]["efftype"].ToString());
 		// effvalue is read only when there is an effect, so rows without an effect may leave it
 		// empty.
-		if (pp._effectKind != EFFECT_KIND.NONE)
+		if (property._effectKind != EFFECT_KIND.NONE)
 		{
-			pp._effectValue = Convert.ToSingle(charData[0]["effvalue"].ToString());
+			property._effectValue = Convert.ToSingle(charData[0]["effvalue"].ToString());
 		}
-		pp._grade = (CHARACTER_GRADE)Convert.ToInt32(charData[0]["grade"].ToString());
+		property._grade = (CHARACTER_GRADE)Convert.ToInt32(charData[0]["grade"].ToString());
 		// The prefab path comes from the character name, so a prefab must exist under
 		// Resources/Prefab/Player with that exact name.
-		GameObject player = (GameObject)Resources.Load(string.Format("Prefab/Player/{0}", pp._name));
-		player = (GameObject)Instantiate(player);
+		GameObject player = (GameObject)Resources.Load(string.Format("Prefab/Player/{0}", property._name));
+		player = Instantiate(player);
 		_player = player.GetComponent<CPlayer>();
-		_player.Init(pp);
+		_player.Init(property);
 
 		InitCamera();
 	}
@@ -351,36 +347,24 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 	}
 	void ClickShare(string param)
 	{
-		string subJecText = string.Empty;
+		string subjectText = string.Empty;
 		string bodyText = string.Empty;
 		switch (SingletonMonoBehaviour<MessageManager>.Instance._language)
 		{
 			case LANGUAGE.KOR:
-				_sb.Length = 0;
-				_sb.Append("넌 어디까지 뛰어봤니?");
-				bodyText = _sb.ToString();
-				_sb.Length = 0;
-				_sb.Append("점프위드미");
-				subJecText = _sb.ToString();
+				bodyText = "넌 어디까지 뛰어봤니?";
+				subjectText = "점프위드미";
 				break;
 			case LANGUAGE.ENG:
-				_sb.Length = 0;
-				_sb.Append("Have you been this high?");
-				bodyText = _sb.ToString();
-				_sb.Length = 0;
-				_sb.Append("JumpWithMe");
-				subJecText = _sb.ToString();
+				bodyText = "Have you been this high?";
+				subjectText = "JumpWithMe";
 				break;
 			default:
-				_sb.Length = 0;
-				_sb.Append("Have you been this high?");
-				bodyText = _sb.ToString();
-				_sb.Length = 0;
-				_sb.Append("JumpWithMe");
-				subJecText = _sb.ToString();
+				bodyText = "Have you been this high?";
+				subjectText = "JumpWithMe";
 				break;
 		}
-		SingletonMonoBehaviour<GeneralShare>.Instance.shareText(subJecText, string.Format("{0}\n{1}\n{2}", bodyText, SingletonMonoBehaviour<GameManager>.Instance._marketUrl, "#jumpwithme"));
+		SingletonMonoBehaviour<GeneralShare>.Instance.shareText(subjectText, string.Format("{0}\n{1}\n{2}", bodyText, SingletonMonoBehaviour<GameManager>.Instance._marketUrl, "#jumpwithme"));
 	}
 	protected override void OnDestroy()
 	{

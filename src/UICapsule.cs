@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 
 using UnityEngine;
 
@@ -26,48 +25,32 @@ public class UICapsule : SingletonMonoBehaviour<UICapsule> {
   private List<PLAYER_PROPERTY> _capsuleData = new List<PLAYER_PROPERTY>();
   private string[] _effIconName = new string[] { "Magnetic", "Shield", "shopcoin1", "trampolineicon" };
 
-  private StringBuilder _sb = new StringBuilder();
-
   protected override void Awake() {
     base.Awake();
 
-    _sb.Length = 0;
-    _sb.Append("select * from character");
-    List<Hashtable> result = SingletonMonoBehaviour<GameData>.Instance.GetGameData(_sb.ToString());
+    List<Hashtable> result = SingletonMonoBehaviour<GameData>.Instance.GetGameData("select * from character");
 
     _paperParticle.gameObject.SetActive(false);
 
     for (int i = 0; i < result.Count; i++) {
       PLAYER_PROPERTY prop = new PLAYER_PROPERTY();
 
-      _sb.Length = 0;
-      _sb.Append("id");
-      prop._id = System.Convert.ToInt32(result[i][_sb.ToString()].ToString());
+      prop._id = System.Convert.ToInt32(result[i]["id"].ToString());
       // Rows with id 0 are never offered by the capsule and add nothing to _wholeRate.
       if (prop._id == 0) { continue; }
 
-      _sb.Length = 0;
-      _sb.Append("name");
-      prop._name = result[i][_sb.ToString()].ToString();
+      prop._name = result[i]["name"].ToString();
 
-      _sb.Length = 0;
-      _sb.Append("efftype");
-      prop._effectKind = (EFFECT_KIND)System.Convert.ToInt32(result[i][_sb.ToString()].ToString());
+      prop._effectKind = (EFFECT_KIND)System.Convert.ToInt32(result[i]["efftype"].ToString());
       // effvalue is only read when an effect exists; otherwise _effectValue keeps its default.
       if (prop._effectKind != EFFECT_KIND.NONE) {
-        _sb.Length = 0;
-        _sb.Append("effvalue");
-        prop._effectValue = System.Convert.ToSingle(result[i][_sb.ToString()].ToString());
+        prop._effectValue = System.Convert.ToSingle(result[i]["effvalue"].ToString());
       }
 
-      _sb.Length = 0;
-      _sb.Append("grade");
-      prop._grade = (CHARACTER_GRADE)System.Convert.ToInt32(result[i][_sb.ToString()].ToString());
-      _sb.Length = 0;
-      _sb.Append("rate");
+      prop._grade = (CHARACTER_GRADE)System.Convert.ToInt32(result[i]["grade"].ToString());
       // Rates are scaled by ten before truncation so one decimal place of the table survives as
       // integer weight; finer fractions are dropped.
-      prop._rate = System.Convert.ToSingle(result[i][_sb.ToString()].ToString()) * 10;
+      prop._rate = System.Convert.ToSingle(result[i]["rate"].ToString()) * 10;
 
       // _wholeRate must equal the sum of the same truncated weights the draw loop adds, or the
       // roll range and the cumulative walk disagree.
@@ -83,11 +66,9 @@ public class UICapsule : SingletonMonoBehaviour<UICapsule> {
     // message.
     long count = SingletonMonoBehaviour<GameManager>.Instance.CalcPriceCoin(SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._gambleMoneyCount);
     if (count < 0) {
-      _sb.Length = 0;
-      // The message text takes the shortfall as argument {0}.
-      _sb.AppendFormat(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(1), -count);
-      // Nothing is deducted on this path; OpenShop runs as the popup callback.
-      SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(_sb.ToString(), BUTTON_KIND.YES_NO, OpenShop);
+      // The message text takes the shortfall as argument {0}. Nothing is deducted on this path;
+      // OpenShop runs as the popup callback.
+      SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(string.Format(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(1), -count), BUTTON_KIND.YES_NO, OpenShop);
 
       return;
     }
@@ -163,7 +144,7 @@ public class UICapsule : SingletonMonoBehaviour<UICapsule> {
     // The prefab path is built from the character's name column, so names must match files under
     // Prefab/LobbyCharacter.
     GameObject character = Resources.Load<GameObject>(string.Format("Prefab/LobbyCharacter/{0}", prop._name));
-    _character = Object.Instantiate(character) as GameObject;
+    _character = Object.Instantiate(character);
     _character.transform.parent = _characterPos;
     _character.transform.localPosition = Vector3.zero;
     // The large scale fits the lobby prefab to the UI space under _characterPos.
@@ -179,36 +160,29 @@ public class UICapsule : SingletonMonoBehaviour<UICapsule> {
       _effValue.enabled = false;
       break;
     case CHARACTER_GRADE.EPIC:
-      // Only the EPIC branch clears the builder; NORMAL hides the effect widgets instead.
-      _sb.Length = 0;
       _gradeLabel.text = string.Format("[F2FF63]{0}[-]", "EPIC");
       _effIcon.enabled = true;
       _effValue.enabled = true;
       // An effect kind not listed here leaves the previous icon and text in place.
       switch (prop._effectKind) {
       case EFFECT_KIND.MAG_TIME:
-        _sb.AppendFormat("Magnetic\n+{0} sec", prop._effectValue);
-        _effValue.text = _sb.ToString();
+        _effValue.text = string.Format("Magnetic\n+{0} sec", prop._effectValue);
         _effIcon.spriteName = _effIconName[0];
         break;
       case EFFECT_KIND.MAG_RANGE:
-        _sb.AppendFormat("Magnetic\n+{0} range", prop._effectValue);
-        _effValue.text = _sb.ToString();
+        _effValue.text = string.Format("Magnetic\n+{0} range", prop._effectValue);
         _effIcon.spriteName = _effIconName[0];
         break;
       case EFFECT_KIND.SHIELD:
-        _sb.AppendFormat("Shield\n+{0} sec", prop._effectValue);
-        _effValue.text = _sb.ToString();
+        _effValue.text = string.Format("Shield\n+{0} sec", prop._effectValue);
         _effIcon.spriteName = _effIconName[1];
         break;
       case EFFECT_KIND.COIN:
-        _sb.AppendFormat("Coin\n+{0}%", prop._effectValue);
-        _effValue.text = _sb.ToString();
+        _effValue.text = string.Format("Coin\n+{0}%", prop._effectValue);
         _effIcon.spriteName = _effIconName[2];
         break;
       case EFFECT_KIND.TRAMPOLINE_SIZE:
-        _sb.AppendFormat("TRAMPOLINE\n+{0} size", prop._effectValue);
-        _effValue.text = _sb.ToString();
+        _effValue.text = string.Format("TRAMPOLINE\n+{0} size", prop._effectValue);
         _effIcon.spriteName = _effIconName[3];
         break;
       }

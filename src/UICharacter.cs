@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 [DisallowMultipleComponent]
@@ -22,8 +21,6 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
     public UISprite _newSpr;
 
     LobbyCharacter[] _objectsTrs;
-
-    StringBuilder _sb = new StringBuilder();
 
     int _preListIndex;
 
@@ -99,9 +96,7 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
     }
 
     public void RefreshCoinLabel() {
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", SingletonMonoBehaviour<GameManager>.Instance._playData._coin);
-        _coinLabel.text = _sb.ToString();
+        _coinLabel.text = string.Format("{0:#,##0}", SingletonMonoBehaviour<GameManager>.Instance._playData._coin);
     }
 
     void Init() {
@@ -114,32 +109,20 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
             List<Hashtable> info = SingletonMonoBehaviour<GameData>.Instance.GetGameData("select * from character");
             for (int i = 0; i < info.Count; i++) {
                 PLAYER_PROPERTY data = new PLAYER_PROPERTY();
-                _sb.Length = 0;
-                _sb.Append("id");
-                data._id = Convert.ToInt32(info[i][_sb.ToString()].ToString());
+                data._id = Convert.ToInt32(info[i]["id"].ToString());
 
-                _sb.Length = 0;
-                _sb.Append("name");
-                data._name = info[i][_sb.ToString()].ToString();
+                data._name = info[i]["name"].ToString();
 
-                _sb.Length = 0;
-                _sb.Append("efftype");
-                data._effectKind = (EFFECT_KIND)Convert.ToInt32(info[i][_sb.ToString()].ToString());
+                data._effectKind = (EFFECT_KIND)Convert.ToInt32(info[i]["efftype"].ToString());
 
                 // effvalue is read only when there is an effect, so a NONE row may leave that
                 // column empty without Convert failing.
                 if (data._effectKind != EFFECT_KIND.NONE) {
-                    _sb.Length = 0;
-                    _sb.Append("effvalue");
-                    data._effectValue = Convert.ToSingle(info[i][_sb.ToString()].ToString());
+                    data._effectValue = Convert.ToSingle(info[i]["effvalue"].ToString());
                 }
 
-                _sb.Length = 0;
-                _sb.Append("grade");
-                data._grade = (CHARACTER_GRADE)(Convert.ToInt32(info[i][_sb.ToString()].ToString()));
-                _sb.Length = 0;
-                _sb.Append("index");
-                data._index = Convert.ToInt32(info[i][_sb.ToString()].ToString());
+                data._grade = (CHARACTER_GRADE)(Convert.ToInt32(info[i]["grade"].ToString()));
+                data._index = Convert.ToInt32(info[i]["index"].ToString());
                 _currentSelectData.Add(data);
             }
 
@@ -149,10 +132,8 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
 
             _objectsTrs = new LobbyCharacter[_currentSelectData.Count];
             for (int i = 0; i < _currentSelectData.Count; i++) {
-                _sb.Length = 0;
-                _sb.AppendFormat("Prefab/LobbyCharacter/{0}", _currentSelectData[i]._name);
-                GameObject obj = Resources.Load<GameObject>(_sb.ToString());
-                obj = GameObject.Instantiate(obj) as GameObject;
+                GameObject obj = Resources.Load<GameObject>(string.Format("Prefab/LobbyCharacter/{0}", _currentSelectData[i]._name));
+                obj = GameObject.Instantiate(obj);
                 _objectsTrs[i] = obj.GetComponent<LobbyCharacter>();
                 pos.x = _baseWidth * i;
                 _objectsTrs[i].Init(_currentSelectData[i]._id, _objectParent, pos, _small);
@@ -256,10 +237,8 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
     }
 
     void RefreshCharacterCount() {
-        _sb.Length = 0;
         // NGUI colour tags: owned count in light blue, then "/total".
-        _sb.AppendFormat("[A1D4FF]{0}[-][3D7FB6]/{1}[-]", SingletonMonoBehaviour<GameManager>.Instance._playData._ownCharacterId.Count, _currentSelectData.Count);
-        _characterCountLabel.text = _sb.ToString();
+        _characterCountLabel.text = string.Format("[A1D4FF]{0}[-][3D7FB6]/{1}[-]", SingletonMonoBehaviour<GameManager>.Instance._playData._ownCharacterId.Count, _currentSelectData.Count);
     }
 
     void ClickSelect(string param) {
@@ -359,35 +338,29 @@ public class UICharacter : SingletonMonoBehaviour<UICharacter> {
                 break;
             case CHARACTER_GRADE.EPIC:
                 _epicEffect.SetActive(hasCharacter);
-                _sb.Length = 0;
                 _grade.text = string.Format("[F2FF63]{0}[-]", "EPIC");
                 _effecticon.enabled = true;
                 _effectValue.enabled = true;
 
                 switch (property._effectKind) {
                     case EFFECT_KIND.MAG_TIME:            
-                        _sb.AppendFormat("Magnetic\n+{0} sec", property._effectValue);
-                        _effectValue.text = _sb.ToString();
+                        _effectValue.text = string.Format("Magnetic\n+{0} sec", property._effectValue);
                         _effecticon.spriteName = _effIconName[0];
                         break;
                     case EFFECT_KIND.MAG_RANGE:
-                        _sb.AppendFormat("Magnetic\n+{0} range", property._effectValue);
-                        _effectValue.text = _sb.ToString();
+                        _effectValue.text = string.Format("Magnetic\n+{0} range", property._effectValue);
                         _effecticon.spriteName = _effIconName[0];
                         break;
                     case EFFECT_KIND.SHIELD:
-                        _sb.AppendFormat("Shield\n+{0} sec", property._effectValue);
-                        _effectValue.text = _sb.ToString();
+                        _effectValue.text = string.Format("Shield\n+{0} sec", property._effectValue);
                         _effecticon.spriteName = _effIconName[1];
                         break;
                     case EFFECT_KIND.COIN:
-                        _sb.AppendFormat("Coin\n+{0}%", property._effectValue);
-                        _effectValue.text = _sb.ToString();
+                        _effectValue.text = string.Format("Coin\n+{0}%", property._effectValue);
                         _effecticon.spriteName = _effIconName[2];
                         break;
                     case EFFECT_KIND.TRAMPOLINE_SIZE:
-                        _sb.AppendFormat("TRAMPOLINE\n+{0} size", property._effectValue);
-                        _effectValue.text = _sb.ToString();
+                        _effectValue.text = string.Format("TRAMPOLINE\n+{0} size", property._effectValue);
                         _effecticon.spriteName = _effIconName[3];
                         break;
                 }
