@@ -11,7 +11,7 @@ public class CItem : CObject
     /// <summary>
     /// Kept so ObjectOff can stop the pickup animation if the item is pooled mid-play.
     /// </summary>
-    IEnumerator _dealyEat;
+    IEnumerator _delayEat;
     AudioSource _audioSource;
     public CItem()
     {
@@ -49,13 +49,13 @@ public class CItem : CObject
         SingletonMonoBehaviour<ModuleManager>.Instance.Eat(_verticalIndex, _id);
         // The coroutine is stored before it starts, so ObjectOff can stop it even on the first
         // frame.
-        _dealyEat = DealyEat();
-        StartCoroutine(_dealyEat);
+        _delayEat = DelayEat();
+        StartCoroutine(_delayEat);
         SingletonMonoBehaviour<SoundManager>.Instance.PlayOneshot(AUDIOMIXERGROUP.EFFECT_CONVICECHILD, _audioSource, AUDIOCLIP.ITEM);
         return this;
     }
 
-    IEnumerator DealyEat()
+    IEnumerator DelayEat()
     {
         // The collider goes off first so the item cannot be picked up twice while the animation
         // plays.
@@ -63,14 +63,14 @@ public class CItem : CObject
         _animation.Play("getItem");
         while (_animation.isPlaying)
             yield return null;
-        _dealyEat = null;
+        _delayEat = null;
         _gameobject.SetActive(false);
     }
 
     public override void ObjectOff()
     {
-        if (null != _dealyEat)
-            StopCoroutine(_dealyEat);      
+        if (null != _delayEat)
+            StopCoroutine(_delayEat);      
         SingletonMonoBehaviour<ObjectPool>.Instance.ReturnObject(_poolName, this);
     }
 }

@@ -179,13 +179,13 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
             // get Count slots, so Count 0 gives empty arrays.
             JSONNode node = JSON.Parse(task.Result.Child(string.Format("{0}/{1}", _os, _notice)).GetRawJsonValue());
 
-            int _count = node[_notiCount].AsInt;
+            int count = node[_notiCount].AsInt;
 
-            SingletonMonoBehaviour<GameManager>.Instance._noticeUrl = new string[_count];
-            SingletonMonoBehaviour<GameManager>.Instance._noticeLink = new string[_count];
-            SingletonMonoBehaviour<GameManager>.Instance._noticeIndex = new int[_count];
+            SingletonMonoBehaviour<GameManager>.Instance._noticeUrl = new string[count];
+            SingletonMonoBehaviour<GameManager>.Instance._noticeLink = new string[count];
+            SingletonMonoBehaviour<GameManager>.Instance._noticeIndex = new int[count];
 
-            for (int i = 0; i < _count; i++)
+            for (int i = 0; i < count; i++)
             {
                 SingletonMonoBehaviour<GameManager>.Instance._noticeUrl[i] = node[string.Format("Url_{0}", i + 1)].Value;
                 SingletonMonoBehaviour<GameManager>.Instance._noticeLink[i] = node[string.Format("Link_{0}", i + 1)].Value;

@@ -16,7 +16,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     private Color? _color;
     private bool _isBgmOn;
 
-    private bool _isEfffectOn;
+    private bool _isEffectOn;
     public bool _isDailyPopupOn { get; set; }
     private bool _isNotification;
 
@@ -33,7 +33,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     private UIPanel _loadingCirclePanel;
     private UITexture _loadingCircleTexture;
-    private Material _loadingCircleMatrial;
+    private Material _loadingCircleMaterial;
     private int _circleDistance;
 
     public bool CAN_CLICK { get; private set; }
@@ -257,7 +257,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         _loadingObj.SetActive(false);
         _loadingCirclePanel = transform.FindChild("SystemUIRoot/LoadFadePanel").GetComponent<UIPanel>();
         _loadingCircleTexture = _loadingCirclePanel.transform.FindChild("LoadCircle").GetComponent<UITexture>();
-        _loadingCircleMatrial = _loadingCircleTexture.material;
+        _loadingCircleMaterial = _loadingCircleTexture.material;
         SingletonMonoBehaviour<FireBaseAnalyticsManager>.Instance.Init();
         SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance.Init();
         SingletonMonoBehaviour<AdmobManager>.Instance.Init();
@@ -356,8 +356,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         }
         set
         {
-            _isEfffectOn = value;
-            EncryptedPlayerPrefs.SetInt("Effect", _isEfffectOn == true ? 1 : 0);
+            _isEffectOn = value;
+            EncryptedPlayerPrefs.SetInt("Effect", _isEffectOn == true ? 1 : 0);
         }
     }
 
@@ -436,7 +436,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         return true;
     }
 
-    private IEnumerator FadeInProc(float inTime, Color? col, EventDelegate.Callback callBAck, bool isLinear)
+    private IEnumerator FadeInProc(float inTime, Color? col, EventDelegate.Callback callBack, bool isLinear)
     {
         // This fade assumes the sprite and collider were left on by a fade-out. It turns them off
         // only at the end, so clicks stay blocked until it completes.
@@ -458,8 +458,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         _fadeSpr.alpha = 0f;
         _fadeCollider.enabled = false;
         _fadeSpr.enabled = false;
-        if (callBAck != null)
-            callBAck();
+        if (callBack != null)
+            callBack();
         // The callback runs before _isFade clears, so a fade requested from inside it is queued or
         // refused.
         _isFade = false;
@@ -503,17 +503,17 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         _loadingCircleTexture.enabled = true;
         // The shader's _Distance runs from 0 to 0.8 here. FadeOutCircleProc runs the same range in
         // reverse.
-        _loadingCircleMatrial.SetFloat(_circleDistance, 0f);
+        _loadingCircleMaterial.SetFloat(_circleDistance, 0f);
         _loadingCirclePanel.Refresh();
         var fs = 0f;
         while (fs < 1f)
         {
             fs += Time.unscaledDeltaTime / outTime;
-            _loadingCircleMatrial.SetFloat(_circleDistance, Mathf.Lerp(0f, 0.8f, fs));
+            _loadingCircleMaterial.SetFloat(_circleDistance, Mathf.Lerp(0f, 0.8f, fs));
             _loadingCirclePanel.Refresh();
             yield return null;
         }
-        _loadingCircleMatrial.SetFloat(_circleDistance, 0.8f);
+        _loadingCircleMaterial.SetFloat(_circleDistance, 0.8f);
         _loadingCirclePanel.Refresh();
         _loadingCircleTexture.enabled = false;
         if (_callBack != null)
@@ -528,17 +528,17 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     {
         _isFade = true;
         _loadingCircleTexture.enabled = true;
-        _loadingCircleMatrial.SetFloat(_circleDistance, 0.8f);
+        _loadingCircleMaterial.SetFloat(_circleDistance, 0.8f);
         _loadingCirclePanel.Refresh();
         var fs = 0f;
         while (fs < 1f)
         {
             fs += Time.unscaledDeltaTime / outTime;
-            _loadingCircleMatrial.SetFloat(_circleDistance, Mathf.Lerp(0.8f, 0f, fs));
+            _loadingCircleMaterial.SetFloat(_circleDistance, Mathf.Lerp(0.8f, 0f, fs));
             _loadingCirclePanel.Refresh();
             yield return null;
         }
-        _loadingCircleMatrial.SetFloat(_circleDistance, 0f);
+        _loadingCircleMaterial.SetFloat(_circleDistance, 0f);
         _loadingCirclePanel.Refresh();
         // With isEndOff false, the circle texture stays visible after the fade, for example to
         // cover the loading scene.
@@ -664,10 +664,10 @@ public struct PRODUCT_INFO
     /// <summary>
     /// _presentCount starts at 0 and _purchaseKind at NONE. Callers set them after construction.
     /// </summary>
-    public PRODUCT_INFO(decimal price, string str, string id, bool hasReceipt)
+    public PRODUCT_INFO(decimal price, string priceString, string id, bool hasReceipt)
     {
         _price = price;
-        _priceString = str;
+        _priceString = priceString;
         _id = id;
         _hasReceipt = hasReceipt;
         _presentCount = 0;

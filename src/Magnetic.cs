@@ -102,7 +102,7 @@ public class Magnetic:MonoBehaviour{
 			// Blinking starts once one second or less is left and is started only once per
 			// activation.
 			if(_time-_fs <= 1f && _twinkleProc == null){
-				_twinkleProc = TwingcleProc();
+				_twinkleProc = TwinkleProc();
 				StartCoroutine(_twinkleProc);
 			}
 
@@ -150,7 +150,7 @@ public class Magnetic:MonoBehaviour{
 		}
 	}
 
-	private IEnumerator TwingcleProc(){
+	private IEnumerator TwinkleProc(){
 		float baseTime = 0.1f;
 		float fs = 0f;
 		int count = 0;

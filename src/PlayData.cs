@@ -137,9 +137,9 @@ public class PlayData
         _isNoBanner = value;
     }
 
-    public void SetRating(bool vlaue)
+    public void SetRating(bool value)
     {
-        _isRating = vlaue;
+        _isRating = value;
     }
 
     public void SetFacebookLike(bool value)

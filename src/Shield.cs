@@ -51,7 +51,7 @@ public class Shield:MonoBehaviour{
 		while(_isActive && _fs <= _time){
 			_fs += Time.deltaTime;
 			if(_time-_fs <= 1f && _twinkleProc == null){
-				_twinkleProc = TwingcleProc();
+				_twinkleProc = TwinkleProc();
 				StartCoroutine(_twinkleProc);
 			}
 			yield return null;
@@ -71,7 +71,7 @@ public class Shield:MonoBehaviour{
 		_activeProc = null;
 	}
 
-	private IEnumerator TwingcleProc(){
+	private IEnumerator TwinkleProc(){
 		float baseTime = 0.1f;
 		float fs = 0f;
 		int count = 0;

@@ -156,17 +156,17 @@ public class TouchManager : SingletonMonoBehaviour<TouchManager>
 	public JUMP_GRADE GetGrade()
 	{
 		float currentY = SingletonMonoBehaviour<StageManager>.Instance._player._transform.position.y;
-		float stndY = SingletonMonoBehaviour<StageManager>.Instance._player._standY;
+		float standY = SingletonMonoBehaviour<StageManager>.Instance._player._standY;
 		// Bands relative to the standing height: more than 1.9 above or 1 or more below gives F;
 		// between -1 and 1 gives SS and adds 0.1 s; between 1 and 1.9 gives D and takes 0.1 s off,
 		// but never below 0.1 s.
-		if (currentY > 1.9f + stndY || currentY <= -1f + stndY)
+		if (currentY > 1.9f + standY || currentY <= -1f + standY)
 		{
 			return JUMP_GRADE.F;
 		}
 		else
 		{
-			if (currentY <= 1f+ stndY && currentY > -1f + stndY)
+			if (currentY <= 1f+ standY && currentY > -1f + standY)
 			{
 				_time += 0.1f;
 				return JUMP_GRADE.SS;
