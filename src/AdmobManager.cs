@@ -42,8 +42,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
             _bannerView = new BannerView(_bannerID, AdSize.SmartBanner, AdPosition.Top);
         else
             _bannerView = new BannerView(_bannerID, AdSize.Banner, AdPosition.Top);
-        AdRequest.Builder bulider = new AdRequest.Builder();
-        AdRequest request = bulider.Build();
+        AdRequest request = new AdRequest.Builder().Build();
         _interstitial.LoadAd(request);
         _bannerView.LoadAd(request);
         // The banner loads hidden; SetBanner controls visibility afterwards.
@@ -65,8 +64,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
     /// </summary>
     void EventAdClose(object sender, EventArgs args)
     {
-        AdRequest.Builder bulider = new AdRequest.Builder();
-        AdRequest request = bulider.Build();
+        AdRequest request = new AdRequest.Builder().Build();
         _interstitial.LoadAd(request);
         _isFullAdOpening = false;
     }
@@ -96,8 +94,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
             }
             else
             {
-                AdRequest.Builder bulider = new AdRequest.Builder();
-                AdRequest request = bulider.Build();
+                AdRequest request = new AdRequest.Builder().Build();
                 // A failed show starts a load so a later call can succeed; no retry happens here.
                 _interstitial.LoadAd(request);
                 return false;
@@ -121,8 +118,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
         }
         else
         {
-            AdRequest.Builder bulider = new AdRequest.Builder();
-            AdRequest request = bulider.Build();
+            AdRequest request = new AdRequest.Builder().Build();
             _interstitial.LoadAd(request);
             return false;
         }
@@ -137,8 +133,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
         _interstitial = new InterstitialAd(_fullBannerId);
         _interstitial.OnAdClosed += EventAdClose;
         _interstitial.OnAdLoaded += EventAdLoaded;
-        AdRequest.Builder bulider = new AdRequest.Builder();
-        AdRequest request = bulider.Build();
+        AdRequest request = new AdRequest.Builder().Build();
         _interstitial.LoadAd(request);
     }
 

@@ -49,7 +49,7 @@ public class ObjectPool : SingletonMonoBehaviour<ObjectPool>
             Debug.LogError("pool prefab is null = " + poolName);
             return null;
         }
-        return ((GameObject)Instantiate(prefab)).GetComponent<CObject>();
+        return Instantiate(prefab).GetComponent<CObject>();
     }
 
     public void ReturnObject(POOL_NAME poolName, CObject obj)

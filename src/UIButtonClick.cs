@@ -30,7 +30,7 @@ public class UIButtonClick : MonoBehaviour
     /// These scales are absolute. AniUp always ends at (1,1,1) whatever the original scale, and
     /// only OnEnable restores _originalScale.
     /// </summary>
-    static Vector3 _upScale = new Vector3(1.0f, 1.0f, 1.0f);
+    static Vector3 _upScale = Vector3.one;
     static Vector3 _downScale = new Vector3(0.8f, 0.8f, 1.0f);
     static Vector3 _bigScale = new Vector3(1.2f, 1.2f, 1.2f);
     IEnumerator _scaleAni;

@@ -55,26 +55,26 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
         // then url[2]. A first entry of -1 shows one random notice instead.
         int destindex = SingletonMonoBehaviour<GameManager>.Instance._noticeUrl.Length;
         int curIndex = 0;
-        bool _isActive = false;
-        bool _isRandom = _popupIndex[0] == -1;
+        bool isActive = false;
+        bool isRandom = _popupIndex[0] == -1;
         while(curIndex < destindex)
         {
-            if(_isRandom)
+            if(isRandom)
             {
                 curIndex = UnityEngine.Random.Range(0, destindex);
             }
             else
             {
-                _isActive = false;
+                isActive = false;
                 for(int a = 0; a < _popupIndex.Length; ++a)
                 {
                     if(_popupIndex[a] == curIndex + 1)
                     {
-                        _isActive = true;
+                        isActive = true;
                         break;
                     }
                 }
-                if(!_isActive)
+                if(!isActive)
                 {
                     ++curIndex;
                     continue;
@@ -93,7 +93,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             }
             SingletonMonoBehaviour<MessagePopupManager>.Instance.AddCloseFunc(CloseFunc);
             _isClose = false;
-            bool _isLocalLoad = false;
+            bool isLocalLoad = false;
             string url = SingletonMonoBehaviour<GameManager>.Instance._noticeUrl[curIndex];
             // The cache file is named after the last 10 characters of the URL. URLs must be at
             // least that long and must differ in those characters.
@@ -106,16 +106,16 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
                 {
                     _texture.mainTexture = asset.texture;
                     _closeButton.SetActive(true);
-                    _isLocalLoad = true;
+                    isLocalLoad = true;
                     _click._param = SingletonMonoBehaviour<GameManager>.Instance._noticeLink[curIndex];
                 }
                 else
                 {
-                    _isLocalLoad = false;
+                    isLocalLoad = false;
                 }
             }
 
-            if (!_isLocalLoad)
+            if (!isLocalLoad)
             {
                 WWW www = new WWW(url);
                 yield return www;
@@ -130,7 +130,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
                     _texture.mainTexture = tex;
                     _closeButton.SetActive(true);
                     byte[] pngFile = tex.EncodeToPNG();
-                    File.WriteAllBytes(string.Format("{0}/{1}.png", Application.temporaryCachePath, url.Substring(url.Length - 10, 10)), pngFile);
+                    File.WriteAllBytes(localUrl, pngFile);
                 }
                 else
                 {
@@ -146,7 +146,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             {
                 yield return null;
             }
-            if(_isRandom)
+            if(isRandom)
             {
                 // Random mode shows a single notice: this plus the increment ends the loop.
                 curIndex = destindex;
